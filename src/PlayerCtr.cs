@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class PlayerCtr : MonoBehaviour
+{
+    Animator anim;
+    public FFTWindow ffTw;
+    // Use this for initialization
+    void Start()
+    {
+        anim = GetComponent<Animator>();
+        anim.speed = 1.5f;
+        AudioSource localAudio = GetComponent<AudioSource>();
+
+        localAudio.clip = Microphone.Start(null, true, 15, 41100);
+        localAudio.loop = true;
+        while (!(Microphone.GetPosition(null) > 0)) { }
+        localAudio.Play();
+    }
+    void Update()
+    {
+        float[] dataArray = new float[256];
+        AudioListener.GetSpectrumData(dataArray, 0, ffTw);
+        var t = Mathf.Max(dataArray) * 50;
+        if (t > 1)
+        {
+            anim.Play("Mouthspeak");
+        }
+
+        dataArray = null;
+
+    }
+}
