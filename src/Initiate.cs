@@ -6,7 +6,7 @@ public static class Initiate
     /// Each call creates a new GameObject named Fader. start is set last, after all the other
     /// settings are filled in.
     /// </summary>
-    public static void Fade(string scene, Color col, float damp,LoadSceneMode sceneMode)
+    public static void Fade(string scene, Color col, float damp,LoadSceneMode sceneMode = LoadSceneMode.Single)
     {
         GameObject init = new GameObject();
         init.name = "Fader";

@@ -145,7 +145,7 @@ public class MoneySystem : MonoBehaviour
     }
 
 
-    public void AddOrRemoveMoney(Action<bool> action, int value, int type)
+    public void AddOrRemoveMoney(Action<bool> action, int value, int type = BackPressHandler.Constants.MONEY_TYPE_REMOVE)
     {
         MainPoint = ZPlayerPrefs.GetInt("creadit");
 
