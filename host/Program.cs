@@ -1,0 +1,193 @@
+// Host: the console program that plays Unity's part. It loads the first scene, runs the frame loop,
+// takes the user's input as typed commands (see Help) and prints the screen as the active objects
+// with their texts and values.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using uCPf;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Host
+{
+    public const string Help = @"commands (a target is an object's name or the end of its path, e.g. EnvList/Env3):
+  click T            press a button, or flip a toggle (T may be its label or picture)
+  slider T V         set a slider to V
+  toggle T on|off    set a toggle
+  dropdown T N       pick option N (from 0) of a dropdown
+  text T WORDS       type WORDS into an input field
+  colour R G B       pick a colour (0-255) on the colour picker
+  drag T DX          drag the mouse DX across the object T
+  swipe T DX DY      press on T and release DX, DY pixels away
+  joystick DX DY     hold the joystick DX, DY pixels from its centre; 'joystick release' lets go
+  key escape         press the back key
+  wait S             let S seconds pass
+  show               print the screen
+  quit";
+
+    public static void Main(string[] args)
+    {
+        Start(null);
+        Console.WriteLine(Help);
+        Console.WriteLine(Screen());
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string output = Do(line);
+            if (output.Length > 0)
+                Console.WriteLine(output);
+        }
+    }
+
+    /// <summary>Starts the app afresh with its data under dataRoot (null: the APP_DATA setting) and
+    /// runs its first frames.</summary>
+    public static void Start(string dataRoot)
+    {
+        Engine.Reset(dataRoot);
+        Scenes.Register();
+        Engine.LoadFirstScene("Startup");
+        Engine.Run(0.04f);
+    }
+
+    /// <summary>Carries out one command, then lets half a second pass unless it was a wait.</summary>
+    public static string Do(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return "";
+        try
+        {
+            string output = Command(words[0], words.Skip(1).ToArray());
+            if (words[0] != "wait" && words[0] != "show" && words[0] != "quit")
+                Engine.Run(0.5f);
+            return output;
+        }
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+        {
+            return e.Message;
+        }
+    }
+
+    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static string Command(string verb, string[] a)
+    {
+        switch (verb)
+        {
+            case "click":
+                GameObject target = Find(a[0]);
+                if (target.GetComponent<Toggle>() is Toggle toggle && toggle.interactable)
+                    toggle.isOn = !toggle.isOn;
+                else if (target.GetComponent<Button>() is Button button && button.interactable)
+                    button.onClick.Invoke();
+                else
+                    return a[0] + " can't be clicked";
+                return "";
+            case "slider":
+                Get<Slider>(a[0]).value = Number(a[1]);
+                return "";
+            case "toggle":
+                Get<Toggle>(a[0]).isOn = a[1] == "on";
+                return "";
+            case "dropdown":
+                Get<Dropdown>(a[0]).value = int.Parse(a[1]);
+                return "";
+            case "text":
+                Get<InputField>(a[0]).text = string.Join(" ", a.Skip(1));
+                return "";
+            case "colour":
+                Active<ColorPicker>().Pick(new Color32((byte)Number(a[0]), (byte)Number(a[1]), (byte)Number(a[2]), 255));
+                return "";
+            case "drag":
+                Input.SetAxis("Mouse X", Number(a[1]));
+                Find(a[0]).SendMessage("OnMouseDrag", null);
+                return "";
+            case "swipe":
+                GameObject swiped = Find(a[0]);
+                Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
+                swiped.SendMessage("OnMouseDown", null);
+                Input.mousePosition += new Vector3(Number(a[1]), Number(a[2]), 0);
+                swiped.SendMessage("OnMouseUp", null);
+                return "";
+            case "joystick":
+                Joystick stick = Active<Joystick>();
+                if (a[0] == "release")
+                    stick.OnPointerUp(new PointerEventData());
+                else
+                    stick.OnPointerDown(new PointerEventData { position = (Vector2)stick.background.position + new Vector2(Number(a[0]), Number(a[1])) });
+                return "";
+            case "key":
+                Input.PressKey(KeyCode.Escape);
+                return "";
+            case "wait":
+                Engine.Run(Number(a[0]));
+                return "";
+            case "show":
+                return Screen();
+            case "quit":
+                Application.Quit();
+                return "";
+            default:
+                return Help;
+        }
+    }
+
+    static IEnumerable<GameObject> Active(GameObject go) =>
+        go.activeInHierarchy ? new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Active(t.gameObject))) : Enumerable.Empty<GameObject>();
+
+    static string Path(GameObject go) => go.transform.parent is null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+
+    /// <summary>The active object with the given path, else the control that shows it as its label or
+    /// picture, else the object whose path ends with it; the latest scene's first.</summary>
+    public static GameObject Find(string path)
+    {
+        List<GameObject> shown = Engine.Roots().Reverse().SelectMany(Active).ToList();
+        GameObject found = shown.FirstOrDefault(g => Path(g) == path)
+            ?? shown.FirstOrDefault(g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
+                && (g.GetComponentInChildren<Text>()?.text == path || g.GetComponentInChildren<RawImage>()?.texture?.name == path))
+            ?? shown.FirstOrDefault(g => Path(g).EndsWith("/" + path));
+        return found ?? throw new ArgumentException("nothing active is called " + path);
+    }
+
+    public static T Get<T>(string path) => Find(path).GetComponent<T>() ?? throw new ArgumentException(path + " has no " + typeof(T).Name);
+
+    static T Active<T>() => Engine.Roots().Reverse().SelectMany(Active).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null)
+        ?? throw new ArgumentException("no " + typeof(T).Name + " on the screen");
+
+    /// <summary>Every active object that shows something, with what it shows.</summary>
+    public static string Screen()
+    {
+        StringBuilder screen = new StringBuilder("== " + string.Join(" + ", Engine.LoadedScenes) + " ==\n");
+        foreach (GameObject go in Engine.Roots().SelectMany(Active))
+        {
+            string shown = string.Join("  ", go.GetComponents<Component>().Select(Describe).Where(s => s != null));
+            if (shown.Length > 0)
+                screen.Append(Path(go)).Append(": ").Append(shown).Append('\n');
+        }
+        return screen.ToString().TrimEnd();
+    }
+
+    static string Describe(Component c) => c switch
+    {
+        Text t => "\"" + t.text + "\"",
+        Button b => b.interactable ? "[button]" : "[button, disabled]",
+        Toggle t => t.isOn ? "[x]" : "[ ]",
+        Slider s => "slider " + s.value.ToString("0.00", CultureInfo.InvariantCulture),
+        Dropdown d => "dropdown " + (d.options.Count > 0 ? d.options[d.value].text : "-") + " of " + string.Join(",", d.options.Select(o => o.text)),
+        InputField f => "input \"" + f.text + "\"",
+        RawImage r => "image " + (r.texture == null ? "none" : (r.texture.name + " ").TrimStart() + r.texture.width + "x" + r.texture.height),
+        Image i => i.sprite == null ? null : "sprite " + i.sprite.texture.width + "x" + i.sprite.texture.height + " at " + ((RectTransform)i.transform).anchoredPosition,
+        TextMesh t => "text \"" + t.text + "\"",
+        Animator a => "anim {" + string.Join(",", a.States.OrderBy(s => s.Key).Select(s => s.Key + ":" + s.Value)) + "} at " + a.transform.position
+            + " facing " + a.transform.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture) + " scale " + a.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture),
+        MeshRenderer _ => null,
+        Renderer r => "colours " + string.Join(" ", r.materials.Select(m => m.color)),
+        Camera cam => cam.isActiveAndEnabled ? "camera" : null,
+        AudioSource s => s.isPlaying ? "playing " + s.clip.name : null,
+        UnityEngine.Video.VideoPlayer v => v.isPlaying ? "video playing " + v.url : "video " + (v.isPrepared ? "paused" : "not prepared"),
+        _ => null,
+    };
+}
