@@ -93,6 +93,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance();
+            RunLoads();
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 if (!b.started && b.isActiveAndEnabled)
@@ -128,7 +129,6 @@ namespace UnityEngine
             if (Time.frameCount == 1)
                 RemoteSettings.RaiseUpdated();
             FlushDestroyed();
-            RunLoads();
             Input.EndFrame();
         }
 
@@ -275,6 +275,7 @@ namespace UnityEngine
 
         static void Step(Coroutine co)
         {
+            co.steppedAt = Time.frameCount;
             try
             {
                 while (co.stack.Count > 0)
@@ -530,6 +531,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
+        internal int steppedAt;
         object waitingFor;
         float resumeAt;
 
@@ -546,7 +548,7 @@ namespace UnityEngine
                 resumeAt = Time.time + wait.seconds;
         }
 
-        internal bool Ready() => waitingFor switch
+        internal bool Ready() => steppedAt < Time.frameCount && waitingFor switch
         {
             WaitForSeconds _ => Time.time >= resumeAt - 1e-4f,
             AsyncOperation op => op.isDone,

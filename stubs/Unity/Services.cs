@@ -21,7 +21,7 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() => new Scene(Engine.activeScene);
 
-        /// <summary>The load takes place at the end of the frame.</summary>
+        /// <summary>The load takes place at the start of the next frame.</summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
             Engine.QueueLoad(sceneName, mode, new AsyncOperation { progress = 0.9f });
 
