@@ -170,9 +170,12 @@ public static class Host
         return screen.ToString().TrimEnd();
     }
 
+    /// <summary>Icon-font glyphs, which a terminal can't show, as \uXXXX.</summary>
+    static string Printable(string text) => string.Concat(text.Select(ch => ch >= '\uE000' && ch <= '\uF8FF' ? "\\u" + ((int)ch).ToString("X4") : ch.ToString()));
+
     static string Describe(Component c) => c switch
     {
-        Text t => "\"" + t.text + "\"",
+        Text t => "\"" + Printable(t.text) + "\"",
         Button b => b.interactable ? "[button]" : "[button, disabled]",
         Toggle t => t.isOn ? "[x]" : "[ ]",
         Slider s => "slider " + s.value.ToString("0.00", CultureInfo.InvariantCulture),

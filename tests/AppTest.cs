@@ -16,6 +16,7 @@ public abstract class AppTest
     {
         Online(Server);
         Environment.SetEnvironmentVariable("APP_REMOTE_SETTINGS", null);
+        Environment.SetEnvironmentVariable("APP_MIC_WAV", null);
         Charectors.charectors = new System.Collections.Generic.List<CharectorObj>();
         Charectors.EnvirmentPos = Charectors.actPos = Charectors.chCount = 0;
     }
@@ -30,6 +31,29 @@ public abstract class AppTest
         string file = Path.Combine(Data, "remote.json");
         File.WriteAllText(file, json);
         Environment.SetEnvironmentVariable("APP_REMOTE_SETTINGS", file);
+    }
+
+    /// <summary>A mono 16-bit WAV of a 440 Hz tone for the microphone, used from the next start.</summary>
+    protected void Microphone(float amplitude)
+    {
+        string file = Path.Combine(Data, "mic.wav");
+        using (BinaryWriter w = new BinaryWriter(File.Create(file)))
+        {
+            int samples = 44100 * 2;
+            w.Write("RIFF".ToCharArray()); w.Write(36 + samples * 2); w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(88200); w.Write((short)2); w.Write((short)16);
+            w.Write("data".ToCharArray()); w.Write(samples * 2);
+            for (int i = 0; i < samples; i++)
+                w.Write((short)(amplitude * 32767 * Math.Sin(2 * Math.PI * 440 * i / 44100)));
+        }
+        Environment.SetEnvironmentVariable("APP_MIC_WAV", file);
+    }
+
+    /// <summary>Registers, picks backdrop env and goes to the stage.</summary>
+    protected void ToStage(int env = 0)
+    {
+        Launch();
+        Do("wait 2", "click CongDialog/OkButton", "click EnvironmentButton", "click Env" + env, "click GoButton", "wait 1");
     }
 
     /// <summary>Loads Startup, then lets the loading screen hand over to the builder.</summary>

@@ -53,7 +53,10 @@ namespace UnityEngine
         public static void Reset(string dataRoot)
         {
             foreach (GameObject go in objects.ToArray())
+            {
                 go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear();
             web.Clear(); scenes.Clear(); Errors.Clear(); sceneBuilders.Clear(); resources.Clear();
             activeScene = building = null;
