@@ -73,27 +73,30 @@ public static class Host
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+    /// <summary>The target: the words before the last few, which are values.</summary>
+    static string Target(string[] a, int values) => string.Join(" ", a.Take(a.Length - values));
+
     static string Command(string verb, string[] a)
     {
         switch (verb)
         {
             case "click":
-                GameObject target = Find(a[0]);
+                GameObject target = Find(Target(a, 0));
                 if (target.GetComponent<Toggle>() is Toggle toggle && toggle.interactable)
                     toggle.isOn = !toggle.isOn;
                 else if (target.GetComponent<Button>() is Button button && button.interactable)
                     button.onClick.Invoke();
                 else
-                    return a[0] + " can't be clicked";
+                    return Target(a, 0) + " can't be clicked";
                 return "";
             case "slider":
-                Get<Slider>(a[0]).value = Number(a[1]);
+                Get<Slider>(Target(a, 1)).value = Number(a[^1]);
                 return "";
             case "toggle":
-                Get<Toggle>(a[0]).isOn = a[1] == "on";
+                Get<Toggle>(Target(a, 1)).isOn = a[^1] == "on";
                 return "";
             case "dropdown":
-                Get<Dropdown>(a[0]).value = int.Parse(a[1]);
+                Get<Dropdown>(Target(a, 1)).value = int.Parse(a[^1]);
                 return "";
             case "text":
                 Get<InputField>(a[0]).text = string.Join(" ", a.Skip(1));
@@ -102,14 +105,14 @@ public static class Host
                 Active<ColorPicker>().Pick(new Color32((byte)Number(a[0]), (byte)Number(a[1]), (byte)Number(a[2]), 255));
                 return "";
             case "drag":
-                Input.SetAxis("Mouse X", Number(a[1]));
-                Find(a[0]).SendMessage("OnMouseDrag", null);
+                Input.SetAxis("Mouse X", Number(a[^1]));
+                Find(Target(a, 1)).SendMessage("OnMouseDrag", null);
                 return "";
             case "swipe":
-                GameObject swiped = Find(a[0]);
+                GameObject swiped = Find(Target(a, 2));
                 Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
                 swiped.SendMessage("OnMouseDown", null);
-                Input.mousePosition += new Vector3(Number(a[1]), Number(a[2]), 0);
+                Input.mousePosition += new Vector3(Number(a[^2]), Number(a[^1]), 0);
                 swiped.SendMessage("OnMouseUp", null);
                 return "";
             case "joystick":

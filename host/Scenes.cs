@@ -370,6 +370,7 @@ public static class Scenes
         recorder.capIMage = Add<RawImage>(Ui("Thumbnail", share));
         recorder.needCredit = money.needCredit = Ui("NeedCredit", share, false);
         Btn(recorder.needCredit, "RetrySaveButton", recorder.retryForSave);
+        Btn(recorder.needCredit, "StoreButton", money.LoadStoreScence);
         recorder.shareIcons = money.shareIcons = Ui("ShareIcons", share, false);
         Btn(recorder.shareIcons, "ShareButton", () => recorder.shareVid("all"));
         Btn(recorder.shareIcons, "EditButton", recorder.editVideo);
@@ -430,6 +431,7 @@ public static class Scenes
         gallery.deleteBtn = Btn(gallery.controlls, "DeleteButton", null);
         gallery.saveBtn = Btn(gallery.controlls, "SaveButton", null);
         gallery.shareBtn = Btn(gallery.controlls, "ShareButton", null);
+        Btn(gallery.controlls, "EditButton", gallery.editVideo);
         Btn(canvas, "BackButton", gallery.backToHome);
     }
 }

@@ -153,6 +153,7 @@ public class NotificationPanel : MonoBehaviour
     public void openAction(string type, string data, int tempId, string notiId)
     {
         string UID = SystemInfo.deviceUniqueIdentifier;
+        mapNotification(UID, notiId);
         if (rootHelper != null)
         {
             rootHelper.openAction(type, data);

@@ -5,8 +5,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Starts the app through the host in a fresh data folder and works it with the host's commands.</summary>
-public abstract class AppTest
+public abstract class AppTest : IDisposable
 {
+    /// <summary>No script threw or logged an error.</summary>
+    public void Dispose() => Assert.Empty(Engine.Errors);
+
     /// <summary>The backend, on loopback, shared by the tests; each test is a new device.</summary>
     protected static readonly Backend Server = new Backend(new[] { "--urls", "http://127.0.0.1:0" }, Path.Combine(AppContext.BaseDirectory, "data.json"));
     protected readonly string Data = Directory.CreateTempSubdirectory("app").FullName;
@@ -17,6 +20,8 @@ public abstract class AppTest
         Online(Server);
         Environment.SetEnvironmentVariable("APP_REMOTE_SETTINGS", null);
         Environment.SetEnvironmentVariable("APP_MIC_WAV", null);
+        UnityEngine.Advertisements.Advertisement.ready = true;
+        UnityEngine.Purchasing.UnityPurchasing.payNextPurchase = false;
         Charectors.charectors = new System.Collections.Generic.List<CharectorObj>();
         Charectors.EnvirmentPos = Charectors.actPos = Charectors.chCount = 0;
     }
@@ -47,6 +52,24 @@ public abstract class AppTest
                 w.Write((short)(amplitude * 32767 * Math.Sin(2 * Math.PI * 440 * i / 44100)));
         }
         Environment.SetEnvironmentVariable("APP_MIC_WAV", file);
+    }
+
+    /// <summary>A second backend whose devices start with the given credits; stop it after.</summary>
+    protected Backend ServerWith(int startingCredits)
+    {
+        string data = Path.Combine(Data, "server.json");
+        File.WriteAllText(data, "{\"startingCredits\":" + startingCredits + ",\"latestVersion\":\"1.0\",\"forcedUpdate\":false,\"notifications\":[]}");
+        Backend server = new Backend(new[] { "--urls", "http://127.0.0.1:0" }, data);
+        Online(server);
+        return server;
+    }
+
+    /// <summary>Presses a button with no time passing, so a half-second shake is still running.</summary>
+    protected static bool PressShakes(string button, string shaken)
+    {
+        Get<Button>(button).onClick.Invoke();
+        Engine.Frame();
+        return Host.Find(shaken).GetComponent<iTween>() != null;
     }
 
     /// <summary>Registers, picks backdrop env and goes to the stage.</summary>

@@ -12,14 +12,6 @@ public class LedgerTests : AppTest
         Do("wait 2", "click CongDialog/OkButton");
     }
 
-    /// <summary>Presses a button with no time passing, so a half-second shake is still running.</summary>
-    static bool PressShakes(string button, string shaken)
-    {
-        Get<UnityEngine.UI.Button>(button).onClick.Invoke();
-        Engine.Frame();
-        return Host.Find(shaken).GetComponent<iTween>() != null;
-    }
-
     static string Balance => Get<MoneySystem>("MoneyHelper").pointText.text;
 
     [Fact]

@@ -41,10 +41,7 @@ public class RecordingTests : AppTest
     [Fact]
     public void BelowFiveCreditsTheNeedCreditPanelShowsAndNothingIsKept()
     {
-        string data = Path.Combine(Data, "poor.json");
-        File.WriteAllText(data, "{\"startingCredits\":3,\"latestVersion\":\"1.0\",\"forcedUpdate\":false,\"notifications\":[]}");
-        Backend poor = new Backend(new[] { "--urls", "http://127.0.0.1:0" }, data);
-        Online(poor);
+        Backend poor = ServerWith(3);
         try
         {
             ToStage();
