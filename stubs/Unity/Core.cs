@@ -126,11 +126,8 @@ namespace UnityEngine
         public string tag => gameObject.tag;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public Component GetComponent(string type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -158,9 +155,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-        public static void print(object message) => Debug.Log(message);
 
         internal override void OnCloned() => awoken = started = false;
     }
@@ -220,7 +215,6 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 lossyScale => parentTransform is null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 

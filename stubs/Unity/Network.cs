@@ -76,7 +76,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         readonly Task<WebReply> request;
 
@@ -86,8 +86,6 @@ namespace UnityEngine
         public bool isDone => request.IsCompleted;
         WebReply Reply => request.IsCompleted ? request.Result : new WebReply();
         public string error => Reply.error;
-        public byte[] bytes => Reply.body;
-        public string text => System.Text.Encoding.UTF8.GetString(Reply.body);
         public Dictionary<string, string> responseHeaders => Reply.headers;
 
         /// <summary>The downloaded image; bytes that are no image give Unity's small 8x8 texture.</summary>
@@ -96,12 +94,10 @@ namespace UnityEngine
             get
             {
                 Texture2D tex = new Texture2D(8, 8);
-                tex.LoadImage(bytes);
+                tex.LoadImage(Reply.body);
                 return tex;
             }
         }
-
-        public void Dispose() { }
     }
 }
 
@@ -110,13 +106,12 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] bytes = new byte[0];
-        public byte[] data => bytes;
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         readonly string url;
         readonly WWWForm form;
@@ -133,10 +128,8 @@ namespace UnityEngine.Networking
         public bool chunkedTransfer { get; set; }
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public string error => request?.IsCompleted == true ? request.Result.error : null;
-        public long responseCode => request?.IsCompleted == true ? request.Result.status : 0;
         public bool isNetworkError => request?.IsCompleted == true && request.Result.status == 0;
-        public bool isHttpError => responseCode >= 400;
+        public bool isHttpError => request?.IsCompleted == true && request.Result.status >= 400;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -151,7 +144,5 @@ namespace UnityEngine.Networking
             };
             return op;
         }
-
-        public void Dispose() { }
     }
 }

@@ -139,7 +139,6 @@ namespace UnityEngine.Purchasing.Security
     public interface IPurchaseReceipt
     {
         string transactionID { get; }
-        string productID { get; }
     }
 
     public class CrossPlatformValidator

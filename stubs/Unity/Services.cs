@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         readonly SceneData data;
         internal Scene(SceneData data) => this.data = data;
         public string name => data?.name;
-        public bool isLoaded => data?.loaded ?? false;
     }
 
     public static class SceneManager

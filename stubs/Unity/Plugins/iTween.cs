@@ -104,14 +104,7 @@ public class iTween : MonoBehaviour
         switch (kind)
         {
             case "value":
-                object value = from switch
-                {
-                    Vector2 a => Vector2.Lerp(a, (Vector2)to, t),
-                    Vector3 a => Vector3.Lerp(a, (Vector3)to, t),
-                    Color a => Color.Lerp(a, (Color)to, t),
-                    _ => (object)(Convert.ToSingle(from) + (Convert.ToSingle(to) - Convert.ToSingle(from)) * t),
-                };
-                (args["onupdatetarget"] as GameObject ?? gameObject).SendMessage((string)args["onupdate"], value);
+                (args["onupdatetarget"] as GameObject ?? gameObject).SendMessage((string)args["onupdate"], Vector2.Lerp((Vector2)from, (Vector2)to, t));
                 break;
             case "move":
                 if ((bool?)args["islocal"] == true)
