@@ -94,6 +94,11 @@ public abstract class AppTest : IDisposable
 
     protected static T Get<T>(string path) => Host.Get<T>(path);
     protected static string TextOf(string path) => Host.Get<Text>(path).text;
-    protected static bool Shown(string path) => Host.Screen().Contains(path + ":");
+    /// <summary>Whether an active object answers to the path, as the host's commands find it.</summary>
+    protected static bool Shown(string path)
+    {
+        try { return Host.Find(path) != null; }
+        catch (ArgumentException) { return false; }
+    }
     protected static Color ColourOf(string path, int slot) => Host.Get<Renderer>(path).materials[slot].color;
 }

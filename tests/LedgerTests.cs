@@ -44,7 +44,7 @@ public class LedgerTests : AppTest
         Assert.Equal("10", TextOf("TopBar/Credits"));
         Assert.Equal(10, Device.credits);
         Assert.Equal(new[] { "CHR", "CHR2", "CHR32" }, Charectors.charectors.Select(c => c.getName()));
-        Assert.True(Shown("Content/PersonButton(Clone)/Name") && Host.Screen().Contains("\"CHR32\""));
+        Assert.True(Shown("CHR32"));
         Assert.True(File.Exists(Path.Combine(Data, "Assets", "CHR32_full.png")));
     }
 
@@ -77,7 +77,7 @@ public class LedgerTests : AppTest
         Assert.Equal("20", Balance);
         Assert.Equal(20, ZPlayerPrefs.GetInt("creadit"));
         Assert.False(File.Exists(Path.Combine(Data, "Assets", "savedGames.gd")));
-        Assert.False(Shown("LoadingBar/Circle"));
+        Assert.False(Shown("LoadingBar"));
     }
 
     [Fact]

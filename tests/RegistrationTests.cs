@@ -15,7 +15,7 @@ public class RegistrationTests : AppTest
         Assert.Equal("20", TextOf("TopBar/Credits"));
         Assert.Equal("3", TextOf("TopBar/NotiCount"));
         Assert.Equal(20, Device.credits);
-        Assert.False(Shown("LoadingBar/Circle") || Shown("AppUpdater/UpdateButton"));
+        Assert.False(Shown("LoadingBar") || Shown("AppUpdater"));
         Do("click CongDialog/OkButton");
         Assert.False(Shown("CongDialog/Credits"));
     }

@@ -47,7 +47,7 @@ public class StoreTests : AppTest
         Ads.ready = false;
         Do("wait 0.1");
         Assert.False(Get<Button>("FreeCreditButton").interactable);
-        Assert.True(Shown("StoreCanvas/AdLoading") || Host.Find("AdLoading").activeSelf);
+        Assert.True(Shown("AdLoading"));
         Ads.ready = true;
         Do("wait 0.1");
         Assert.True(Get<Button>("FreeCreditButton").interactable);
