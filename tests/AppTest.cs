@@ -54,11 +54,12 @@ public abstract class AppTest : IDisposable
         Environment.SetEnvironmentVariable("APP_MIC_WAV", file);
     }
 
-    /// <summary>A second backend whose devices start with the given credits; stop it after.</summary>
-    protected Backend ServerWith(int startingCredits)
+    /// <summary>A second backend, now online, whose devices start with the given credits and which
+    /// offers the given latest version; stop it after.</summary>
+    protected Backend ServerWith(int startingCredits, string latestVersion = "1.0", bool forcedUpdate = false)
     {
         string data = Path.Combine(Data, "server.json");
-        File.WriteAllText(data, "{\"startingCredits\":" + startingCredits + ",\"latestVersion\":\"1.0\",\"forcedUpdate\":false,\"notifications\":[]}");
+        File.WriteAllText(data, "{\"startingCredits\":" + startingCredits + ",\"latestVersion\":\"" + latestVersion + "\",\"forcedUpdate\":" + (forcedUpdate ? "true" : "false") + ",\"notifications\":[]}");
         Backend server = new Backend(new[] { "--urls", "http://127.0.0.1:0" }, data);
         Online(server);
         return server;
@@ -72,11 +73,18 @@ public abstract class AppTest : IDisposable
         return Host.Find(shaken).GetComponent<iTween>() != null;
     }
 
+    /// <summary>Launches and waits for the device's registration, then closes the welcome.</summary>
+    protected void Registered()
+    {
+        Launch();
+        Do("wait 2", "click CongDialog/OkButton");
+    }
+
     /// <summary>Registers, picks backdrop env and goes to the stage.</summary>
     protected void ToStage(int env = 0)
     {
-        Launch();
-        Do("wait 2", "click CongDialog/OkButton", "click EnvironmentButton", "click Env" + env, "click GoButton", "wait 1");
+        Registered();
+        Do("click EnvironmentButton", "click Env" + env, "click GoButton", "wait 1");
     }
 
     /// <summary>Loads Startup, then lets the loading screen hand over to the builder.</summary>

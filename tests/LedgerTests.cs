@@ -6,12 +6,6 @@ using Xunit;
 // Jobs 6, 7 and 16: saving and adding characters for credits, and the credits ledger they go through.
 public class LedgerTests : AppTest
 {
-    void Registered()
-    {
-        Launch();
-        Do("wait 2", "click CongDialog/OkButton");
-    }
-
     static string Balance => Get<MoneySystem>("MoneyHelper").pointText.text;
 
     [Fact]

@@ -11,8 +11,8 @@ public class NotificationTests : AppTest
     [Fact]
     public void NotificationsAreListedOpenedMarkedReadAndClosed()
     {
-        Launch();
-        Do("wait 2", "click CongDialog/OkButton", "click BellButton", "wait 0.5");
+        Registered();
+        Do("click BellButton", "wait 0.5");
 
         Assert.Equal(new Vector2(0, 500), ((RectTransform)Host.Find("NotificationPanel").transform).anchoredPosition);
         Assert.Equal(new[] { "New backdrops are here", "Watch how to make a clip", "Try our other app" }, Rows());

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -65,10 +64,7 @@ public class RegistrationTests : AppTest
     [InlineData(true)]
     public void ANewerVersionOpensTheUpdateDialogsForcedOrNot(bool forced)
     {
-        string data = Path.Combine(Data, "data.json");
-        File.WriteAllText(data, "{\"startingCredits\":5,\"latestVersion\":\"1.5\",\"forcedUpdate\":" + (forced ? "true" : "false") + ",\"notifications\":[]}");
-        Backend newer = new Backend(new[] { "--urls", "http://127.0.0.1:0" }, data);
-        Online(newer);
+        Backend newer = ServerWith(5, "1.5", forced);
         try
         {
             Launch();

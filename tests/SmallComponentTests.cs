@@ -33,8 +33,8 @@ public class SmallComponentTests : AppTest
     public void TheStagesComponentsTurnCountPlayAndCheck()
     {
         Microphone(0.5f);
-        Launch();
-        Do("wait 2", "click CongDialog/OkButton", "click EnvironmentButton");
+        Registered();
+        Do("click EnvironmentButton");
         Offline();
         Do("click GoButton", "wait 1");
         Assert.True(Shown("NoInternetDialog/CheckButton"));

@@ -14,8 +14,8 @@ public class StageTests : AppTest
     [Fact]
     public void TheStageSpawnsTheSavedCharactersAndTappingOneSwitchesToIt()
     {
-        Launch();
-        Do("wait 2", "click CongDialog/OkButton", "click CHR2", "click CustomizeButton", "click Hat", "slider VoiceSlider 1.5", "slider ScaleSlider 1.2",
+        Registered();
+        Do("click CHR2", "click CustomizeButton", "click Hat", "slider VoiceSlider 1.5", "slider ScaleSlider 1.2",
             "click SaveButton", "click YesButton", "wait 1", "click EnvironmentButton", "click Env2", "click GoButton", "wait 1");
 
         Assert.Equal("MainScence", SceneManager.GetActiveScene().name);

@@ -10,8 +10,8 @@ public class StoreTests : AppTest
 {
     void InStore()
     {
-        Launch();
-        Do("wait 2", "click CongDialog/OkButton", "click StoreButton", "wait 1");
+        Registered();
+        Do("click StoreButton", "wait 1");
     }
 
     [Fact]
