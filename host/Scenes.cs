@@ -356,6 +356,8 @@ public static class Scenes
             });
         });
         Btn(canvas, "GestureButton", area.RandomAnimation);
+        // The action camera's move at the start of the stage ends a second in; the scene then tells the controller.
+        area.Invoke("onActionCamCompeleted", 1f);
 
         EveryplayTest recorder = Add<EveryplayTest>(Obj("Recorder", null));
         recorder.moneySystem = money;

@@ -85,8 +85,6 @@ public class AreaController : MonoBehaviour
         setActiveCharector(Charectors.actPos);
         micIn.changeVoice(Charectors.getCharector(Charectors.actPos).getVoiceVal());
         setupCam(1);
-        // No camera move runs before play, so the action cam is complete once the stage is set up.
-        onActionCamCompeleted();
 
     }
 

@@ -79,6 +79,7 @@ public class StageTests : AppTest
     public void Environments3And4UseTheThirdPersonCamera(int env, string camera)
     {
         ToStage(env);
+        Do("wait 1");
         Assert.Equal(new[] { camera }, Host.Find("TPersonCam").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
         Assert.False(CameraOn(Chr));
     }
