@@ -1,6 +1,6 @@
 // Host: the console program that plays Unity's part. It loads the first scene, runs the frame loop,
 // takes the user's input as typed commands (see Help) and prints the screen as the active objects
-// with their texts and values.
+// with their texts and values. As in the player, a script's exception is logged and play goes on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,7 +13,8 @@ using UnityEngine.UI;
 
 public static class Host
 {
-    public const string Help = @"commands (a target is an object's name or the end of its path, e.g. EnvList/Env3):
+    public const string Help = @"commands (a target is an object's name or the end of its path, e.g. EnvList/Env3;
+T#N is the Nth, from 1 in screen order, of the objects T matches, e.g. vidHolder(Clone)#2):
   click T            press a button, or flip a toggle (T may be its label or picture)
   slider T V         set a slider to V
   toggle T on|off    set a toggle
@@ -26,7 +27,9 @@ public static class Host
   key escape         press the back key
   wait S             let S seconds pass
   show               print the screen
-  quit";
+  quit
+after a command, lines that start with * tell what the screen can't show: a shaken object, a sound
+played once, the recorder's playback and share sheet";
 
     public static void Main(string[] args)
     {
@@ -52,24 +55,34 @@ public static class Host
         Engine.Run(0.04f);
     }
 
-    /// <summary>Carries out one command, then lets half a second pass unless it was a wait.</summary>
+    /// <summary>Carries out one command, then lets half a second pass unless it was a wait; then tells,
+    /// each on a line that starts with *, what happened that the screen can't show.</summary>
     public static string Do(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return "";
+        string output = "";
         try
         {
-            string output = Command(words[0], words.Skip(1).ToArray());
-            if (words[0] != "wait" && words[0] != "show" && words[0] != "quit")
-                Engine.Run(0.5f);
-            return output;
+            output = Command(words[0], words.Skip(1).ToArray());
         }
-        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+        catch (Exception e) when (!FromScripts(e) && (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException))
         {
             return e.Message;
         }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
+        if (words[0] != "wait" && words[0] != "show" && words[0] != "quit")
+            Engine.Run(0.5f);
+        List<string> lines = Engine.Happened.Select(h => "* " + h).Prepend(output).Where(s => s.Length > 0).ToList();
+        Engine.Happened.Clear();
+        return string.Join("\n", lines);
     }
+
+    static bool FromScripts(Exception e) => new System.Diagnostics.StackTrace(e).GetFrames().Any(f => f.GetMethod()?.DeclaringType?.Assembly == typeof(RootHelper).Assembly);
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
@@ -141,18 +154,27 @@ public static class Host
     static IEnumerable<GameObject> Active(GameObject go) =>
         go.activeInHierarchy ? new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Active(t.gameObject))) : Enumerable.Empty<GameObject>();
 
-    static string Path(GameObject go) => go.transform.parent is null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+    static string Path(GameObject go) => Engine.PathOf(go);
 
     /// <summary>The active object with the given path, else the control that shows it as its label or
-    /// picture, else the object whose path ends with it; the latest scene's first.</summary>
-    public static GameObject Find(string path)
+    /// picture, else the object whose path ends with it; the latest scene's first. With #N after it,
+    /// the Nth of those, from 1 in screen order.</summary>
+    public static GameObject Find(string target)
     {
+        int hash = target.LastIndexOf('#');
+        int nth = hash > 0 && int.TryParse(target.Substring(hash + 1), out int n) ? n : 0;
+        string path = nth > 0 ? target.Substring(0, hash) : target;
         List<GameObject> shown = Engine.Roots().Reverse().SelectMany(Active).ToList();
-        GameObject found = shown.FirstOrDefault(g => Path(g) == path)
-            ?? shown.FirstOrDefault(g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
-                && (g.GetComponentInChildren<Text>()?.text == path || g.GetComponentInChildren<RawImage>()?.texture?.name == path))
-            ?? shown.FirstOrDefault(g => Path(g).EndsWith("/" + path));
-        return found ?? throw new ArgumentException("nothing active is called " + path);
+        List<GameObject> matches = new Func<GameObject, bool>[]
+        {
+            g => Path(g) == path,
+            g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
+                && (g.GetComponentInChildren<Text>()?.text == path || g.GetComponentInChildren<RawImage>()?.texture?.name == path),
+            g => Path(g).EndsWith("/" + path),
+        }.Select(test => shown.Where(test).ToList()).FirstOrDefault(m => m.Count > 0) ?? new List<GameObject>();
+        List<GameObject> screen = Engine.Roots().SelectMany(Active).ToList();
+        GameObject found = nth > 0 ? matches.OrderBy(screen.IndexOf).ElementAtOrDefault(nth - 1) : matches.FirstOrDefault();
+        return found ?? throw new ArgumentException("nothing active is called " + target);
     }
 
     public static T Get<T>(string path) => Find(path).GetComponent<T>() ?? throw new ArgumentException(path + " has no " + typeof(T).Name);
@@ -193,6 +215,7 @@ public static class Host
         Renderer r => "colours " + string.Join(" ", r.materials.Select(m => m.color)),
         Camera cam => cam.isActiveAndEnabled ? "camera" : null,
         AudioSource s => s.isPlaying ? "playing " + s.clip.name : null,
+        MicrophoneInput m => m.audioMixer.GetFloat("VoiceChanger", out float voice) ? "voice " + voice.ToString("0.00", CultureInfo.InvariantCulture) : null,
         UnityEngine.Video.VideoPlayer v => v.isPlaying ? "video playing " + v.url : "video " + (v.isPrepared ? "paused" : "not prepared"),
         _ => null,
     };

@@ -248,7 +248,8 @@ public static class Scenes
         back.congDialog = root.congDialog = Dialog(main, "CongDialog", null);
         Btn(back.congDialog, "OkButton", back.hideCongru);
         back.congDialogTxt = root.mmText = Label(back.congDialog, "Credits");
-        back.serverTimeoutDailog = Dialog(main, "ServerTimeoutDialog");
+        // On a canvas of its own, so it shows over whichever canvas is up.
+        back.serverTimeoutDailog = Dialog(Add<Canvas>(Ui("DialogCanvas", null)).gameObject, "ServerTimeoutDialog");
         back.appUpdater = Dialog(main, "AppUpdater", "LaterButton");
         Btn(back.appUpdater, "UpdateButton", root.updateApp);
         back.forceUpdateDialog = root.forceUpdateDailog = Dialog(main, "ForceUpdateDialog", null);

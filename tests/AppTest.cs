@@ -65,14 +65,6 @@ public abstract class AppTest : IDisposable
         return server;
     }
 
-    /// <summary>Presses a button with no time passing, so a half-second shake is still running.</summary>
-    protected static bool PressShakes(string button, string shaken)
-    {
-        Get<Button>(button).onClick.Invoke();
-        Engine.Frame();
-        return Host.Find(shaken).GetComponent<iTween>() != null;
-    }
-
     /// <summary>Launches and waits for the device's registration, then closes the welcome.</summary>
     protected void Registered()
     {
@@ -94,10 +86,17 @@ public abstract class AppTest : IDisposable
         Host.Do("wait 1");
     }
 
-    protected static void Do(params string[] commands)
+    /// <summary>Runs the commands, none of which may fail; returns the lines that tell what happened.</summary>
+    protected static string Do(params string[] commands)
     {
+        string told = "";
         foreach (string command in commands)
-            Assert.Equal("", Host.Do(command));
+        {
+            string output = Host.Do(command);
+            Assert.All(output.Split('\n', StringSplitOptions.RemoveEmptyEntries), line => Assert.StartsWith("* ", line));
+            told += output + "\n";
+        }
+        return told;
     }
 
     protected static T Get<T>(string path) => Host.Get<T>(path);

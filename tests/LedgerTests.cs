@@ -49,7 +49,7 @@ public class LedgerTests : AppTest
         Do("click AddButton", "click YesButton", "wait 1", "click AddButton", "click YesButton", "wait 1");
         Assert.Equal(0, Device.credits);
 
-        Assert.True(PressShakes("AddButton", "TopBar/Credits"));
+        Assert.Contains("* shaken MainCanvas/TopBar/Credits", Do("click AddButton"));
         Assert.False(Shown("ConfirmBox/Message"));
 
         ZPlayerPrefs.SetInt("creadit", 3);

@@ -76,8 +76,8 @@ public class RecordingTests : AppTest
     public void TheShareDialogPlaysSharesAndClosesAndHomeStopsTheRecording()
     {
         ToStage();
-        Do("click RecordButton", "click RecordButton", "wait 1", "click PlayButton", "click ShareButton");
-        Assert.Equal((1, 1), (Everyplay.LastRecordingPlays, Everyplay.SharingModalsShown));
+        string told = Do("click RecordButton", "click RecordButton", "wait 1", "click PlayButton", "click ShareButton");
+        Assert.Contains("* recorder plays the last recording\n* recorder shows the share sheet", told);
         Do("click CloseButton", "wait 1");
         Assert.False(Shown("ShareDialog/PlayButton"));
 

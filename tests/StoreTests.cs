@@ -98,7 +98,7 @@ public class StoreTests : AppTest
         try
         {
             InStore();
-            Assert.True(PressShakes("WatermarkButton", "WatermarkInput"));
+            Assert.Contains("* shaken StoreCanvas/WatermarkInput", Do("click WatermarkButton"));
             Do("text WatermarkInput Hello there", "click WatermarkButton");
             Assert.Equal("<color=#ff0000>-50</color> credits are you sure?", TextOf("StoreCanvas/ConfirmBox/Message"));
             Do("click StoreCanvas/ConfirmBox/YesButton", "wait 1");
@@ -106,7 +106,7 @@ public class StoreTests : AppTest
             Backend.Device device = rich.devices[SystemInfo.deviceUniqueIdentifier];
             Assert.Equal(("Hello there", 10), (device.watermark, device.credits));
             Assert.Equal(("10", "Hello there"), (TextOf("StoreCredits"), ZPlayerPrefs.GetString("watermarktextvalue")));
-            Assert.True(PressShakes("WatermarkButton", "StoreCredits"));
+            Assert.Contains("* shaken StoreCanvas/StoreCredits", Do("click WatermarkButton"));
             Assert.False(Shown("StoreCanvas/ConfirmBox/Message"));
 
             Do("click StoreCanvas/CloseButton", "click EnvironmentButton", "click GoButton", "wait 1");

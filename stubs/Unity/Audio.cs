@@ -44,7 +44,11 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-        public void PlayOneShot(AudioClip oneShot) => oneShots.Add(oneShot);
+        public void PlayOneShot(AudioClip oneShot)
+        {
+            oneShots.Add(oneShot);
+            Engine.Happened.Add("sound " + oneShot.name);
+        }
     }
 
     public static class Microphone

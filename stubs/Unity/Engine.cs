@@ -38,6 +38,9 @@ namespace UnityEngine
 
         /// <summary>Every error and exception logged since the last Reset.</summary>
         public static readonly List<string> Errors = new List<string>();
+        /// <summary>What was shown or played that a printed screen can't hold (a shake, a sound, the
+        /// recorder's playback and share sheet), until the host takes it.</summary>
+        public static readonly List<string> Happened = new List<string>();
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -57,7 +60,7 @@ namespace UnityEngine
                 go.components.ForEach(c => c.destroyed = true);
             }
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear(); loads.Clear();
-            web.Clear(); scenes.Clear(); Errors.Clear(); sceneBuilders.Clear(); resources.Clear();
+            web.Clear(); scenes.Clear(); Errors.Clear(); Happened.Clear(); sceneBuilders.Clear(); resources.Clear();
             activeScene = building = null;
             QuitRequested = false;
             Time.Reset();
@@ -67,6 +70,9 @@ namespace UnityEngine
             AndroidJavaObject.calls.Clear();
             Everyplay.Reset();
         }
+
+        /// <summary>The object's names from its root down, joined by '/'.</summary>
+        public static string PathOf(GameObject go) => go.transform.parent is null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
         public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
 

@@ -1,6 +1,6 @@
 // Replacement for the Everyplay recording plug-in: it raises RecordingStarted and RecordingStopped,
 // pauses and resumes, and on stop leaves the session's clip, a blank placeholder .mp4, under
-// temporaryCachePath/sessions, where the app looks for it. Playing and sharing are counted.
+// temporaryCachePath/sessions, where the app looks for it. Playing and sharing are told to the host.
 using System;
 using System.IO;
 using UnityEngine;
@@ -14,8 +14,6 @@ public static class Everyplay
 
     public static bool IsRecording { get; private set; }
     public static bool IsPaused { get; private set; }
-    public static int LastRecordingPlays { get; private set; }
-    public static int SharingModalsShown { get; private set; }
 
     static string Sessions => Path.Combine(Application.temporaryCachePath, "sessions");
 
@@ -24,7 +22,6 @@ public static class Everyplay
         RecordingStarted = null;
         RecordingStopped = null;
         IsRecording = IsPaused = false;
-        LastRecordingPlays = SharingModalsShown = 0;
     }
 
     public static void SetAudioResamplerQuality(int quality) { }
@@ -54,6 +51,6 @@ public static class Everyplay
 
     public static void PauseRecording() => IsPaused = IsRecording;
     public static void ResumeRecording() => IsPaused = false;
-    public static void PlayLastRecording() => LastRecordingPlays++;
-    public static void ShowSharingModal() => SharingModalsShown++;
+    public static void PlayLastRecording() => Engine.Happened.Add("recorder plays the last recording");
+    public static void ShowSharingModal() => Engine.Happened.Add("recorder shows the share sheet");
 }

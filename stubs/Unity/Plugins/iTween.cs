@@ -29,7 +29,11 @@ public class iTween : MonoBehaviour
     public static void MoveTo(GameObject target, Hashtable args) => Launch(target, "move", args);
     public static void ScaleBy(GameObject target, Hashtable args) => Launch(target, "scale", args);
     public static void RotateBy(GameObject target, Hashtable args) => Launch(target, "rotate", args);
-    public static void ShakePosition(GameObject target, Hashtable args) => Launch(target, "shake", args);
+    public static void ShakePosition(GameObject target, Hashtable args)
+    {
+        Engine.Happened.Add("shaken " + Engine.PathOf(target));
+        Launch(target, "shake", args);
+    }
     public static void LookTo(GameObject target, Vector3 looktarget, float time) => Launch(target, "look", Hash("looktarget", looktarget, "time", time));
 
     static void Launch(GameObject target, string kind, Hashtable args)
