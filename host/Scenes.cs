@@ -212,7 +212,7 @@ public static class Scenes
         Btn(top, "GalleryButton", builder.openGallery);
         Btn(top, "HelpButton", root.openHelp);
         Btn(top, "ExitButton", root.exitApp);
-        root.adsContainner = Add<Image>(Ui("Banner", main, false));
+        root.adsContainner = Add<Image>(Ui("Banner", main));
         Add<Button>(root.adsContainner.gameObject);
 
         GameObject selection = builder.CharectorSelectionObj = Ui("CharectorSelection", main);

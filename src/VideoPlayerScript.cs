@@ -170,14 +170,17 @@ public class VideoPlayerScript : MonoBehaviour
             // get all file
             DirectoryInfo dir = new DirectoryInfo(basePath);
             // Clips and thumbnails are paired by index, so the two listings must line up one to
-            // one; a thumbnail list shorter than the clip list throws here.
+            // one; a thumbnail list shorter than the clip list throws here. Both are sorted by name,
+            // so each clip meets the thumbnail of its own stem.
             FileInfo[] files = dir.GetFiles("*.mp4", System.IO.SearchOption.AllDirectories);
+            System.Array.Sort(files, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
 
             if (files.Length > 0)
             {
                 DirectoryInfo imgdir = new DirectoryInfo(imgbasePath);
                 FileInfo[] imgfiles = imgdir.GetFiles("*.png", System.IO.SearchOption.AllDirectories);
+                System.Array.Sort(imgfiles, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
                 string firstVideoname = null;
                 string firstImageName = null;

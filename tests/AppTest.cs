@@ -7,8 +7,12 @@ using Xunit;
 /// <summary>Starts the app through the host in a fresh data folder and works it with the host's commands.</summary>
 public abstract class AppTest : IDisposable
 {
-    /// <summary>No script threw or logged an error.</summary>
-    public void Dispose() => Assert.Empty(Engine.Errors);
+    /// <summary>Removes the data folder; no script threw or logged an error.</summary>
+    public void Dispose()
+    {
+        Directory.Delete(Data, true);
+        Assert.Empty(Engine.Errors);
+    }
 
     /// <summary>The backend, on loopback, shared by the tests; each test is a new device.</summary>
     protected static readonly Backend Server = new Backend(new[] { "--urls", "http://127.0.0.1:0" }, Path.Combine(AppContext.BaseDirectory, "data.json"));

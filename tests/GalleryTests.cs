@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,6 +8,8 @@ using Xunit;
 // Job 11: the video gallery, which in the editor lists dataPath/testvid with thumbnails in testimg.
 public class GalleryTests : AppTest
 {
+    static IEnumerable<string> Stems(string folder) => Directory.GetFiles(folder).Select(Path.GetFileNameWithoutExtension).Order();
+
     [Fact]
     public void ClipsAreListedPlayedPausedAndDeletedUntilNoneAreLeft()
     {
@@ -13,17 +17,25 @@ public class GalleryTests : AppTest
         string clips = Path.Combine(Data, "Assets", "testvid"), thumbs = Path.Combine(Data, "Assets", "testimg");
         Directory.CreateDirectory(clips);
         Directory.CreateDirectory(thumbs);
-        foreach (string name in new[] { "a", "b" })
+        // Each thumbnail's width tells whose it is.
+        Dictionary<string, int> widths = new Dictionary<string, int> { ["beach"] = 30, ["party"] = 40, ["picnic"] = 50 };
+        foreach (var (name, width) in widths)
         {
             File.WriteAllBytes(Path.Combine(clips, name + ".mp4"), new byte[16]);
-            File.WriteAllBytes(Path.Combine(thumbs, name + ".png"), new Texture2D(60, 40).EncodeToJPG());
+            File.WriteAllBytes(Path.Combine(thumbs, name + ".png"), new Texture2D(width, 40).EncodeToJPG());
         }
         Do("click GalleryButton", "wait 1");
 
         Assert.Equal("BuildScene+VideoPlayer", string.Join("+", Engine.LoadedScenes));
-        Assert.Equal(2, Host.Find("Clips").transform.childCount);
-        Assert.Equal(60, Host.Find("Clips").transform.GetChild(0).GetComponent<RawImage>().texture.width);
-        Assert.Contains(Get<RawImage>("GalleryCanvas/Screen").texture.name, new[] { "a.mp4", "b.mp4" });
+        Assert.Equal(3, Host.Find("Clips").transform.childCount);
+        for (int row = 3; row >= 1; row--)
+        {
+            Do("click vidHolder(Clone)#" + row, "wait 1");
+            string clip = Path.GetFileNameWithoutExtension(Get<RawImage>("GalleryCanvas/Screen").texture.name);
+            Assert.Equal(widths[clip], Get<RawImage>("vidHolder(Clone)#" + row).texture.width);
+        }
+        Do("click vidHolder(Clone)#2", "wait 1", "click DeleteButton", "wait 0.1");
+        Assert.Equal(Stems(clips), Stems(thumbs));
 
         Do("click PlayButton");
         Assert.Equal("\uf28b", TextOf("PlayButton/Icon"));

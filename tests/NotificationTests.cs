@@ -42,9 +42,10 @@ public class NotificationTests : AppTest
     {
         Launch();
         Do("wait 2");
+        ZPlayerPrefs.SetInt("notificationIdCount", 4);
         Host.Find("RootHelper").SendMessage("reqNotiC", null);
         Do("wait 0.3");
-        Assert.Equal("3", TextOf("TopBar/NotiCount"));
+        Assert.Equal("4", TextOf("TopBar/NotiCount"));
         Assert.True(Host.Find("TopBar/NotiCount").transform.localScale.x > 1.05f);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -9,9 +10,12 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Job 17: the saved characters file.
-public class SavedCharactersTests
+public class SavedCharactersTests : IDisposable
 {
-    public SavedCharactersTests() => Engine.Reset(Directory.CreateTempSubdirectory("app").FullName);
+    readonly string data = Directory.CreateTempSubdirectory("app").FullName;
+
+    public SavedCharactersTests() => Engine.Reset(data);
+    public void Dispose() => Directory.Delete(data, true);
 
     [Fact]
     public void SaveAndLoadKeepEveryCharacterAndItsFields()

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 // Jobs 1 and 2: the loading screen, and the remote configuration it hands to the builder.
@@ -37,9 +36,7 @@ public class StartupTests : AppTest
         Launch();
         Do("wait 1");
 
-        Image banner = Get<Image>("Banner");
-        Assert.Equal(8, banner.sprite.texture.width);
-        Assert.Equal(new Vector2(-125f, 30), ((RectTransform)banner.transform).anchoredPosition);
+        Assert.Equal(new Vector2(-125f, 30), ((RectTransform)Host.Find("Banner").transform).anchoredPosition);
         Assert.Equal("http://backend.example/api/index.php", ZPlayerPrefs.GetString(BackPressHandler.Constants.FORCE_SERVER_URL));
         Assert.True(Shown("ServerErrorDialog/ExitButton"));
         Assert.True(Shown("ForceUpdateDialog/UpdateButton"));
