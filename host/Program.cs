@@ -154,8 +154,6 @@ played once, the recorder's playback and share sheet";
     static IEnumerable<GameObject> Active(GameObject go) =>
         go.activeInHierarchy ? new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Active(t.gameObject))) : Enumerable.Empty<GameObject>();
 
-    static string Path(GameObject go) => Engine.PathOf(go);
-
     /// <summary>The active object with the given path, else the control that shows it as its label or
     /// picture, else the object whose path ends with it; the latest scene's first. With #N after it,
     /// the Nth of those, from 1 in screen order.</summary>
@@ -167,13 +165,12 @@ played once, the recorder's playback and share sheet";
         List<GameObject> shown = Engine.Roots().Reverse().SelectMany(Active).ToList();
         List<GameObject> matches = new Func<GameObject, bool>[]
         {
-            g => Path(g) == path,
+            g => Engine.PathOf(g) == path,
             g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
                 && (g.GetComponentInChildren<Text>()?.text == path || g.GetComponentInChildren<RawImage>()?.texture?.name == path),
-            g => Path(g).EndsWith("/" + path),
+            g => Engine.PathOf(g).EndsWith("/" + path),
         }.Select(test => shown.Where(test).ToList()).FirstOrDefault(m => m.Count > 0) ?? new List<GameObject>();
-        List<GameObject> screen = Engine.Roots().SelectMany(Active).ToList();
-        GameObject found = nth > 0 ? matches.OrderBy(screen.IndexOf).ElementAtOrDefault(nth - 1) : matches.FirstOrDefault();
+        GameObject found = nth > 0 ? matches.OrderBy(Engine.Roots().SelectMany(Active).ToList().IndexOf).ElementAtOrDefault(nth - 1) : matches.FirstOrDefault();
         return found ?? throw new ArgumentException("nothing active is called " + target);
     }
 
@@ -190,7 +187,7 @@ played once, the recorder's playback and share sheet";
         {
             string shown = string.Join("  ", go.GetComponents<Component>().Select(Describe).Where(s => s != null));
             if (shown.Length > 0)
-                screen.Append(Path(go)).Append(": ").Append(shown).Append('\n');
+                screen.Append(Engine.PathOf(go)).Append(": ").Append(shown).Append('\n');
         }
         return screen.ToString().TrimEnd();
     }
