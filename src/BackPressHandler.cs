@@ -226,16 +226,15 @@ public class BackPressHandler : MonoBehaviour
 
     public void checkVersionReq(string version)
     {
-        float vl = float.Parse(version);
-        ZPlayerPrefs.SetFloat("appVersionId", vl);
+        ZPlayerPrefs.SetString("appVersionId", version);
         checkNewUpdate();
     }
 
     public void checkNewUpdate()
     {
 
-        float vl = float.Parse(Application.version);
-        float vl2 = ZPlayerPrefs.GetFloat("appVersionId");
+        Version vl = new Version(Application.version);
+        Version vl2 = new Version(ZPlayerPrefs.GetString("appVersionId"));
 
         if (vl < vl2)
         {
@@ -306,6 +305,7 @@ public class BackPressHandler : MonoBehaviour
             JsonData res = JsonMapper.ToObject(www.downloadHandler.text);
             action.Invoke(res);
         }
+        www.Dispose();
     }
 
 
@@ -339,5 +339,6 @@ public class BackPressHandler : MonoBehaviour
         {
             action.Invoke(true);
         }
+        www.Dispose();
     }
 }

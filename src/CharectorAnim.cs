@@ -19,7 +19,7 @@ public class CharectorAnim : MonoBehaviour
 
     private void OnMouseDown()
     {
-        if (Application.platform == RuntimePlatform.WindowsEditor)
+        if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
         {
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         }
@@ -34,7 +34,7 @@ public class CharectorAnim : MonoBehaviour
 
     void OnMouseUp()
     {
-        if (Application.platform == RuntimePlatform.WindowsEditor)
+        if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
         {
 
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);

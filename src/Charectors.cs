@@ -43,10 +43,11 @@ public class Charectors
             // The binder limits the file to primitives, strings, lists and arrays of allowed
             // types, and this assembly's types; anything else throws.
             formatter.Binder = new SaveDataBinder();
-            FileStream saveFile = File.Open(getStorageLocation() + "savedGames.gd", FileMode.Open);
-            // With no file, the list keeps its current contents.
-            charectors = (List<CharectorObj>)formatter.Deserialize(saveFile);
-            saveFile.Close();
+            using (FileStream saveFile = File.Open(getStorageLocation() + "savedGames.gd", FileMode.Open))
+            {
+                // With no file, the list keeps its current contents.
+                charectors = (List<CharectorObj>)formatter.Deserialize(saveFile);
+            }
 
         }
 
@@ -134,7 +135,7 @@ public class Charectors
                     // The looked-at character itself does not turn.
                     if (i != pos)
                     {
-                        int _val = Random.Range(0, 1);
+                        int _val = Random.Range(0, 2);
                         if (_val == 0)
                         {
                             float _time = Random.Range(1f, 5f);

@@ -80,7 +80,7 @@ public class EveryplayTest : MonoBehaviour
         Everyplay.RecordingStopped += RecordingStopped;
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         Everyplay.RecordingStarted -= RecordingStarted;
         Everyplay.RecordingStopped -= RecordingStopped;
@@ -243,9 +243,11 @@ public class EveryplayTest : MonoBehaviour
         screenShot.ReadPixels(rect, 0, 0);
         cam.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(renderTexture);
         string filename = UnityEngine.Application.persistentDataPath + "/" + name + ".png";
         byte[] bytes = null;
         bytes = screenShot.EncodeToJPG();
+        Destroy(screenShot);
         FileStream moveTo = File.Create(filename);
         if (bytes != null)
             moveTo.Write(bytes, 0, bytes.Length);
@@ -277,7 +279,8 @@ public class EveryplayTest : MonoBehaviour
         {
             Directory.CreateDirectory(folderpath);
         }
-        string imagePath = UnityEngine.Application.persistentDataPath + "/imageClips/" + GenerateFileName("image") + ".png";
+        // The thumbnail takes the clip's stamp, so the gallery pairs the two by name.
+        string imagePath = UnityEngine.Application.persistentDataPath + "/imageClips/" + Path.GetFileNameWithoutExtension(vidPath).Replace("video_", "image_") + ".png";
         if (!File.Exists(imagePath))
         {
             File.Copy(mimagePath, imagePath);

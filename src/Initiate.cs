@@ -12,7 +12,7 @@ public static class Initiate
         init.name = "Fader";
         init.AddComponent<Fader>();
         Fader fader = init.GetComponent<Fader>();
-        fader.fadeDamp = 2f;
+        fader.fadeDamp = damp;
         fader.fadeScene = scene;
         fader.fadeColor = col;
         fader.start = true;

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -18,14 +19,14 @@ public class MicrophoneInput : MonoBehaviour
     public float sensitivity = 100f;
 
     // Start is called before the first frame update
-    void Start()
+    IEnumerator Start()
     {
         audio = GetComponent<AudioSource>();
         audio.clip = Microphone.Start(null, true, 1, 44100);
         audio.loop = true;
         while (!(Microphone.GetPosition(null) > 0))
         {
-            
+            yield return null;
         }
         if (SceneManager.GetActiveScene().name == "MainScence"){
             audio.Play();

@@ -89,20 +89,20 @@ public class NotificationPanel : MonoBehaviour
                                 int tempInt = i;
                                 toggle.onClick.AddListener(() =>
                                 {
+                                    // The button is disabled first so repeat taps during the
+                                    // connection check cannot open the same notification twice.
+                                    toggle.interactable = false;
                                     StartCoroutine(BackPressHandler.checkInternetConnection(delegate (bool isConnected)
                                     {
                                         if (isConnected)
                                         {
                                             noInternet.gameObject.SetActive(false);
-                                            // The button is disabled first so repeat taps during
-                                            // the connection check cannot open the same
-                                            // notification twice.
-                                            toggle.interactable = false;
                                             Destroy(gameObj);
                                             openAction(users.data[tempInt].type, users.data[tempInt].url, tempInt, users.data[tempInt].id);
                                         }
                                         else
                                         {
+                                            toggle.interactable = true;
                                             noInternet.gameObject.SetActive(true);
                                         }
                                     }));

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class PlayerCtr : MonoBehaviour
@@ -5,7 +6,7 @@ public class PlayerCtr : MonoBehaviour
     Animator anim;
     public FFTWindow ffTw;
     // Use this for initialization
-    void Start()
+    IEnumerator Start()
     {
         anim = GetComponent<Animator>();
         anim.speed = 1.5f;
@@ -13,7 +14,7 @@ public class PlayerCtr : MonoBehaviour
 
         localAudio.clip = Microphone.Start(null, true, 15, 41100);
         localAudio.loop = true;
-        while (!(Microphone.GetPosition(null) > 0)) { }
+        while (!(Microphone.GetPosition(null) > 0)) { yield return null; }
         localAudio.Play();
     }
     void Update()

@@ -169,9 +169,9 @@ public class RootHelper : MonoBehaviour
 
     public void checkNewUpdate(string vers)
     {
-        float ver = float.Parse(Application.version, CultureInfo.InvariantCulture);
+        Version ver = new Version(Application.version);
 
-        float custVer = float.Parse(vers, CultureInfo.InvariantCulture);
+        Version custVer = new Version(vers);
 
 
         if (ver < custVer)
@@ -184,8 +184,11 @@ public class RootHelper : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
+        if (www.error != null)
+            yield break;
 
         adsContainner.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        www.Dispose();
 
 
         adsContainner.gameObject.SetActive(true);

@@ -169,19 +169,14 @@ public class VideoPlayerScript : MonoBehaviour
 
             // get all file
             DirectoryInfo dir = new DirectoryInfo(basePath);
-            // Clips and thumbnails are paired by index, so the two listings must line up one to
-            // one; a thumbnail list shorter than the clip list throws here. Both are sorted by name,
-            // so each clip meets the thumbnail of its own stem.
+            // Clips are listed by name, each with the thumbnail of its own stem (the recorder saves
+            // video_X.mp4 with image_X.png); a clip without one keeps the placeholder.
             FileInfo[] files = dir.GetFiles("*.mp4", System.IO.SearchOption.AllDirectories);
             System.Array.Sort(files, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
 
             if (files.Length > 0)
             {
-                DirectoryInfo imgdir = new DirectoryInfo(imgbasePath);
-                FileInfo[] imgfiles = imgdir.GetFiles("*.png", System.IO.SearchOption.AllDirectories);
-                System.Array.Sort(imgfiles, (a, b) => string.CompareOrdinal(a.Name, b.Name));
-
                 string firstVideoname = null;
                 string firstImageName = null;
 
@@ -196,17 +191,18 @@ public class VideoPlayerScript : MonoBehaviour
                     // Copies the loop index so each click handler captures its own clip rather
                     // than the final value of j.
                     var temp_int = j;
+                    string imgName = Path.GetFileNameWithoutExtension(files[temp_int].Name).Replace("video_", "image_") + ".png";
 
                     if (temp_int == 0)
                     {
                         firstVideoname = files[temp_int].Name;
-                        firstImageName = imgfiles[temp_int].Name;
+                        firstImageName = imgName;
                     }
                     vButton.onClick.AddListener(() =>
                     {
-                        setVideoAssets(files[temp_int].Name, imgfiles[temp_int].Name);
+                        setVideoAssets(files[temp_int].Name, imgName);
                     });
-                    StartCoroutine(loadImage(buttonImage, imgfiles[temp_int].Name));
+                    StartCoroutine(loadImage(buttonImage, imgName));
                 }
                 setVideoAssets(firstVideoname, firstImageName);
                 controlls.SetActive(true);
@@ -235,6 +231,8 @@ public class VideoPlayerScript : MonoBehaviour
     /// </summary>
     IEnumerator loadImage(RawImage rawImage, string fileName)
     {
+        if (!File.Exists(imgbasePath + fileName))
+            yield break;
         byte[] bytes = File.ReadAllBytes(imgbasePath + fileName);
         Texture2D texture = new Texture2D(130, 130, TextureFormat.RGB24, false);
         texture.LoadImage(bytes);
@@ -294,8 +292,8 @@ public class VideoPlayerScript : MonoBehaviour
     }
    
     /// <summary>
-    /// Starts preparing the clip and waits one two-second step; the break means the loop runs at
-    /// most once, so the texture can be taken before preparation finishes.
+    /// Starts preparing the clip and waits in two-second steps until it is prepared, then shows
+    /// its texture.
     /// </summary>
     IEnumerator playVideo()
     {
@@ -306,7 +304,6 @@ public class VideoPlayerScript : MonoBehaviour
         {
             Debug.Log("Preparing Video");
             yield return waitTime;
-            break;
         }
         Debug.Log("Done Preparing Video");
         image.texture = videoPlayer.texture;

@@ -600,7 +600,7 @@ public class charectorBuilder : MonoBehaviour
         Rect rect = new Rect(0, 0, width, height);
 
         // Renders off-screen and reads back the pixels; the target and active texture are cleared
-        // afterwards so later frames draw normally.
+        // afterwards so later frames draw normally, and both textures are released once used.
         RenderTexture renderTexture = new RenderTexture(width, height, 32);
         Texture2D screenShot = new Texture2D(width, height, TextureFormat.ARGB32, false);
 
@@ -610,6 +610,7 @@ public class charectorBuilder : MonoBehaviour
         screenShot.ReadPixels(rect, 0, 0);
         tempCam.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(renderTexture);
         tempCam.gameObject.SetActive(false);
 
         string imgPath = Charectors.getStorageLocation() + name + ".png";
@@ -618,6 +619,7 @@ public class charectorBuilder : MonoBehaviour
 
         // The bytes are JPEG even though the file is named .png; Texture2D.LoadImage reads either.
         fullBytes = screenShot.EncodeToJPG();
+        Destroy(screenShot);
 
         FileStream file = File.Create(imgPath);
 

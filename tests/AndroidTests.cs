@@ -61,6 +61,7 @@ public class AndroidTests : AppTest
         Do("click HomeButton", "wait 1", "click GalleryButton", "wait 1");
         Assert.Equal(1, Count("UnMuteAudio", Helper));
         string clip = Directory.GetFiles(Path.Combine(Data, "persistent", "VideoClips")).Single(), name = Path.GetFileName(clip);
+        Assert.Equal(244, Get<UnityEngine.UI.RawImage>("vidHolder(Clone)").texture.width);
         Do("click Controls/SaveButton", "click Controls/ShareButton", "click Controls/EditButton");
         Assert.Equal(new object[] { clip, name }, Last("copy"));
         Assert.Equal(new object[] { clip, "dd", "Make Joke of Creator", "test", 0 }, Last("shareVideo").Skip(1));

@@ -17,12 +17,13 @@ public class GalleryTests : AppTest
         string clips = Path.Combine(Data, "Assets", "testvid"), thumbs = Path.Combine(Data, "Assets", "testimg");
         Directory.CreateDirectory(clips);
         Directory.CreateDirectory(thumbs);
-        // Each thumbnail's width tells whose it is.
-        Dictionary<string, int> widths = new Dictionary<string, int> { ["beach"] = 30, ["party"] = 40, ["picnic"] = 50 };
-        foreach (var (name, width) in widths)
+        // Each thumbnail's width tells whose it is; party has none.
+        Dictionary<string, int> widths = new Dictionary<string, int> { ["beach"] = 30, ["picnic"] = 50 };
+        foreach (string name in new[] { "beach", "party", "picnic" })
         {
             File.WriteAllBytes(Path.Combine(clips, name + ".mp4"), new byte[16]);
-            File.WriteAllBytes(Path.Combine(thumbs, name + ".png"), new Texture2D(width, 40).EncodeToJPG());
+            if (widths.TryGetValue(name, out int width))
+                File.WriteAllBytes(Path.Combine(thumbs, name + ".png"), new Texture2D(width, 40).EncodeToJPG());
         }
         Do("click GalleryButton", "wait 1");
 
@@ -32,7 +33,7 @@ public class GalleryTests : AppTest
         {
             Do("click vidHolder(Clone)#" + row, "wait 1");
             string clip = Path.GetFileNameWithoutExtension(Get<RawImage>("GalleryCanvas/Screen").texture.name);
-            Assert.Equal(widths[clip], Get<RawImage>("vidHolder(Clone)#" + row).texture.width);
+            Assert.Equal(widths.GetValueOrDefault(clip), Get<RawImage>("vidHolder(Clone)#" + row).texture?.width ?? 0);
         }
         Do("click vidHolder(Clone)#2", "wait 1", "click DeleteButton", "wait 0.1");
         Assert.Equal(Stems(clips), Stems(thumbs));

@@ -16,7 +16,10 @@ public class StageTests : AppTest
     {
         Registered();
         Do("click CHR2", "click CustomizeButton", "click Hat", "slider VoiceSlider 1.5", "slider ScaleSlider 1.2",
-            "click SaveButton", "click YesButton", "wait 1", "click EnvironmentButton", "click Env2", "click GoButton", "wait 1");
+            "click SaveButton", "click YesButton", "wait 1", "click EnvironmentButton", "click Env2", "click GoButton", "wait 0.2");
+        // The fade takes the second it is given.
+        Assert.Equal("BuildScene", SceneManager.GetActiveScene().name);
+        Do("wait 0.4");
 
         Assert.Equal("MainScence", SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { "Environment2" }, Host.Find("MainArea").transform.Cast<Transform>().Select(t => t.name));

@@ -32,7 +32,7 @@ public class StartupTests : AppTest
     [Fact]
     public void RemoteValuesShowTheBannerPointTheApiAndOpenTheirDialogs()
     {
-        RemoteSettings("{\"AppAds\":" + Promo + ",\"BaseApi\":{\"use\":true,\"basepath\":\"http://backend.example/api/index.php\"},\"ServerError\":true,\"ForceUpdate\":{\"update\":true,\"version\":\"2.0\"}}");
+        RemoteSettings("{\"AppAds\":" + Promo + ",\"BaseApi\":{\"use\":true,\"basepath\":\"http://backend.example/api/index.php\"},\"ServerError\":true,\"ForceUpdate\":{\"update\":true,\"version\":\"1.0.1\"}}");
         Launch();
         Do("wait 1");
 

@@ -87,6 +87,7 @@ namespace UnityEngine
         WebReply Reply => request.IsCompleted ? request.Result : new WebReply();
         public string error => Reply.error;
         public Dictionary<string, string> responseHeaders => Reply.headers;
+        public void Dispose() { }
 
         /// <summary>The downloaded image; bytes that are no image give Unity's small 8x8 texture.</summary>
         public Texture2D texture
@@ -130,6 +131,7 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public bool isNetworkError => request?.IsCompleted == true && request.Result.status == 0;
         public bool isHttpError => request?.IsCompleted == true && request.Result.status >= 400;
+        public void Dispose() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
