@@ -280,7 +280,7 @@ public class EveryplayTest : MonoBehaviour
             Directory.CreateDirectory(folderpath);
         }
         // The thumbnail takes the clip's stamp, so the gallery pairs the two by name.
-        string imagePath = UnityEngine.Application.persistentDataPath + "/imageClips/" + Path.GetFileNameWithoutExtension(vidPath).Replace("video_", "image_") + ".png";
+        string imagePath = UnityEngine.Application.persistentDataPath + "/imageClips/" + VideoPlayerScript.thumbnailName(vidPath);
         if (!File.Exists(imagePath))
         {
             File.Copy(mimagePath, imagePath);

@@ -169,8 +169,8 @@ public class VideoPlayerScript : MonoBehaviour
 
             // get all file
             DirectoryInfo dir = new DirectoryInfo(basePath);
-            // Clips are listed by name, each with the thumbnail of its own stem (the recorder saves
-            // video_X.mp4 with image_X.png); a clip without one keeps the placeholder.
+            // Clips are listed by name, each with its own thumbnail (thumbnailName); a clip without
+            // one keeps the placeholder.
             FileInfo[] files = dir.GetFiles("*.mp4", System.IO.SearchOption.AllDirectories);
             System.Array.Sort(files, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 
@@ -191,7 +191,7 @@ public class VideoPlayerScript : MonoBehaviour
                     // Copies the loop index so each click handler captures its own clip rather
                     // than the final value of j.
                     var temp_int = j;
-                    string imgName = Path.GetFileNameWithoutExtension(files[temp_int].Name).Replace("video_", "image_") + ".png";
+                    string imgName = thumbnailName(files[temp_int].Name);
 
                     if (temp_int == 0)
                     {
@@ -220,6 +220,13 @@ public class VideoPlayerScript : MonoBehaviour
             playBtn.gameObject.SetActive(false);
             noVideoFound.gameObject.SetActive(true);
         }
+    }
+    /// <summary>
+    /// The thumbnail file name of a clip: its stem, with the recorder's video_ prefix as image_.
+    /// </summary>
+    public static string thumbnailName(string clip)
+    {
+        return Path.GetFileNameWithoutExtension(clip).Replace("video_", "image_") + ".png";
     }
     public void backToHome()
     {
