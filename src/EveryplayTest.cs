@@ -8,7 +8,7 @@ public class EveryplayTest : MonoBehaviour
     private bool isRecording = false;
     private bool isPaused = false;
     public Text msgText;
-    AndroidJavaObject toastExample;
+    AndroidJavaObject nativeHelper;
     AndroidJavaObject activityContext;
     public Text recText;
     public Text playPauseText;
@@ -39,7 +39,7 @@ public class EveryplayTest : MonoBehaviour
             }
             using (AndroidJavaClass jc = new AndroidJavaClass("com.tbc.mylibrary.Helper"))
                 if (jc != null)
-                    toastExample = jc.CallStatic<AndroidJavaObject>("instance");
+                    nativeHelper = jc.CallStatic<AndroidJavaObject>("instance");
         }
     }
     void OnApplicationPause(bool pause)
@@ -334,7 +334,7 @@ public class EveryplayTest : MonoBehaviour
             // the Android UI thread.
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                toastExample.Call("shareVideo", activityContext, vpath, to, title, des, 5);
+                nativeHelper.Call("shareVideo", activityContext, vpath, to, title, des, 5);
             }));
         }
         else
@@ -345,11 +345,11 @@ public class EveryplayTest : MonoBehaviour
     public void editVideo()
     {
         string finalVideoPath = GetVideoPath();
-        if (activityContext != null && toastExample != null && UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+        if (activityContext != null && nativeHelper != null && UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                toastExample.Call("editVideo", activityContext, finalVideoPath);
+                nativeHelper.Call("editVideo", activityContext, finalVideoPath);
             }));
         }
     }
@@ -363,7 +363,7 @@ public class EveryplayTest : MonoBehaviour
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                toastExample.Call("MuteAudio", activityContext);
+                nativeHelper.Call("MuteAudio", activityContext);
             }));
         }
     }
@@ -373,7 +373,7 @@ public class EveryplayTest : MonoBehaviour
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                toastExample.Call("UnMuteAudio", activityContext);
+                nativeHelper.Call("UnMuteAudio", activityContext);
             }));
         }
     }

@@ -13,7 +13,7 @@ using LitJson;
 
 public class RootHelper : MonoBehaviour
 {
-    private AndroidJavaObject toastExample;
+    private AndroidJavaObject nativeHelper;
     private AndroidJavaObject activityContext;
 
     public Text nCountText;
@@ -43,7 +43,7 @@ public class RootHelper : MonoBehaviour
             using (AndroidJavaClass jc = new AndroidJavaClass("com.cyrarex.mylibrary.Helper"))
             {
                 if (jc != null)
-                    toastExample = jc.CallStatic<AndroidJavaObject>("instance");
+                    nativeHelper = jc.CallStatic<AndroidJavaObject>("instance");
             }
 
 
@@ -71,7 +71,7 @@ public class RootHelper : MonoBehaviour
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
            {
-               toastExample.Call("checkIsReal", new object[] { activityContext, "/data/user/0/" });
+               nativeHelper.Call("checkIsReal", new object[] { activityContext, "/data/user/0/" });
            }));
         }
     }
@@ -85,7 +85,7 @@ public class RootHelper : MonoBehaviour
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
            {
-               toastExample.Call("appExit", new object[] { activityContext });
+               nativeHelper.Call("appExit", new object[] { activityContext });
 
 
            }));
@@ -210,7 +210,7 @@ public class RootHelper : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
            {
-               toastExample.Call("checkRootDevice", new object[] { });
+               nativeHelper.Call("checkRootDevice", new object[] { });
 
 
 
@@ -227,7 +227,7 @@ public class RootHelper : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                {
-                   toastExample.Call("openYoutubeChannel", new object[] { activityContext, "makejokeofcreator" });
+                   nativeHelper.Call("openYoutubeChannel", new object[] { activityContext, "makejokeofcreator" });
 
 
 
@@ -243,7 +243,7 @@ public class RootHelper : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                {
-                   toastExample.Call("openAppStore", new object[] { activityContext, "com.cyrarex.makejokeofcreator" });
+                   nativeHelper.Call("openAppStore", new object[] { activityContext, "com.cyrarex.makejokeofcreator" });
 
 
 
@@ -256,7 +256,7 @@ public class RootHelper : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                {
-                   toastExample.Call("openAppStore", new object[] { activityContext, appName });
+                   nativeHelper.Call("openAppStore", new object[] { activityContext, appName });
 
 
 
@@ -275,7 +275,7 @@ public class RootHelper : MonoBehaviour
                     activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                     {
 
-                        toastExample.Call("watchYoutubeVideo", new object[] { activityContext, data });
+                        nativeHelper.Call("watchYoutubeVideo", new object[] { activityContext, data });
 
                     }));
 
@@ -289,7 +289,7 @@ public class RootHelper : MonoBehaviour
                     activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                     {
 
-                        toastExample.Call("openAppStore", new object[] { activityContext, data });
+                        nativeHelper.Call("openAppStore", new object[] { activityContext, data });
 
 
                     }));

@@ -31,7 +31,7 @@ public class VideoPlayerScript : MonoBehaviour
     string currentImageFile;
 
     AudioSource audioSource;
-    AndroidJavaObject toastExample;
+    AndroidJavaObject nativeHelper;
     AndroidJavaObject activityContext;
 
     /// <summary>
@@ -51,7 +51,7 @@ public class VideoPlayerScript : MonoBehaviour
             {
                 if (javaClass != null)
                 {
-                    toastExample = javaClass.CallStatic<AndroidJavaObject>("instance");
+                    nativeHelper = javaClass.CallStatic<AndroidJavaObject>("instance");
                 }
             }
 
@@ -75,7 +75,7 @@ public class VideoPlayerScript : MonoBehaviour
                 // than directly from the Unity thread.
                 activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                 {
-                    toastExample.Call("copy", basePath + currentVideoFile, currentVideoFile);
+                    nativeHelper.Call("copy", basePath + currentVideoFile, currentVideoFile);
                 }));
             }
          });
@@ -97,7 +97,7 @@ public class VideoPlayerScript : MonoBehaviour
                  {
                      // Passes the full clip path; the remaining arguments go to the helper as they
                      // stand.
-                     toastExample.Call("shareVideo", activityContext, basePath + currentVideoFile, "dd", "Make Joke of Creator", "test", 0);
+                     nativeHelper.Call("shareVideo", activityContext, basePath + currentVideoFile, "dd", "Make Joke of Creator", "test", 0);
                  }));
             }
         });
@@ -109,7 +109,7 @@ public class VideoPlayerScript : MonoBehaviour
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                toastExample.Call("showToast", activityContext, succMsg);
+                nativeHelper.Call("showToast", activityContext, succMsg);
             }));
         }
     }
@@ -120,7 +120,7 @@ public class VideoPlayerScript : MonoBehaviour
         {
             activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
             {
-                toastExample.Call("UnMuteAudio", activityContext);
+                nativeHelper.Call("UnMuteAudio", activityContext);
             }));
         }
     }
@@ -324,13 +324,13 @@ public class VideoPlayerScript : MonoBehaviour
     public void editVideo()
     {
         string finalVideoPath = basePath + currentVideoFile;
-        if (activityContext != null && toastExample != null)
+        if (activityContext != null && nativeHelper != null)
         {
             if (Application.platform == RuntimePlatform.Android)
             {
                 activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                 {
-                    toastExample.Call("editVideo", activityContext, finalVideoPath);
+                    nativeHelper.Call("editVideo", activityContext, finalVideoPath);
                 }));
             }
         }
