@@ -68,13 +68,13 @@ public class NotificationPanel : MonoBehaviour
                 string status = data["status"].ToString();
                 if (status == "success")
                 {
-                    // Goes back to JSON and maps it onto UserServices. The JSON keys must match
+                    // Goes back to JSON and maps it onto NotificationReply. The JSON keys must match
                     // the property and field names status, data, id, title, type, url and
                     // created_on.
-                    UserServices users = JsonMapper.ToObject<UserServices>(data.ToJson().ToString());
-                    if (users != null)
+                    NotificationReply reply = JsonMapper.ToObject<NotificationReply>(data.ToJson());
+                    if (reply != null)
                     {
-                        int count = users.data.Count;
+                        int count = reply.data.Count;
                         nCountText.text = string.Empty + count;
                         if (count > 0)
                         {
@@ -83,36 +83,36 @@ public class NotificationPanel : MonoBehaviour
                             {
                                 GameObject gameObj = (GameObject)Instantiate(Resources.Load("Prefabs/notiBar"));
                                 gameObj.transform.SetParent(notificationContent.transform);
-                                Button toggle = gameObj.GetComponent<Button>();
+                                Button button = gameObj.GetComponent<Button>();
                                 // A per-iteration copy. The click lambda runs later, and by then i
                                 // would be equal to count.
                                 int tempInt = i;
-                                toggle.onClick.AddListener(() =>
+                                button.onClick.AddListener(() =>
                                 {
                                     // The button is disabled first so repeat taps during the
                                     // connection check cannot open the same notification twice.
-                                    toggle.interactable = false;
+                                    button.interactable = false;
                                     StartCoroutine(BackPressHandler.checkInternetConnection(delegate (bool isConnected)
                                     {
                                         if (isConnected)
                                         {
                                             noInternet.gameObject.SetActive(false);
                                             Destroy(gameObj);
-                                            openAction(users.data[tempInt].type, users.data[tempInt].url, tempInt, users.data[tempInt].id);
+                                            openAction(reply.data[tempInt].type, reply.data[tempInt].url, tempInt, reply.data[tempInt].id);
                                         }
                                         else
                                         {
-                                            toggle.interactable = true;
+                                            button.interactable = true;
                                             noInternet.gameObject.SetActive(true);
                                         }
                                     }));
 
                                 });
-                                Text Titel = gameObj.transform.Find("Text").GetComponent<Text>();
+                                Text title = gameObj.transform.Find("Text").GetComponent<Text>();
                                 Text icon = gameObj.transform.Find("Icon").GetComponent<Text>();
-                                Titel.text = users.data[i].title;
+                                title.text = reply.data[i].title;
                                 // Types other than these four keep the prefab's default icon.
-                                switch (users.data[i].type)
+                                switch (reply.data[i].type)
                                 {
                                     case "yt":
                                         icon.font = normalFont;
@@ -125,12 +125,12 @@ public class NotificationPanel : MonoBehaviour
                                         icon.text = "\uF358";
                                         break;
                                     case "bonus":
-                                        icon.color = new Color32(4, 113, 0, 255); ;
+                                        icon.color = new Color32(4, 113, 0, 255);
                                         icon.font = brandFont;
                                         icon.text = "\uF3D1";
                                         break;
                                     case "normal":
-                                        icon.color = new Color32(115, 115, 115, 255); ;
+                                        icon.color = new Color32(115, 115, 115, 255);
                                         icon.font = brandFont;
                                         icon.text = "\uF05A";
                                         break;
@@ -152,20 +152,19 @@ public class NotificationPanel : MonoBehaviour
     }
     public void openAction(string type, string data, int tempId, string notiId)
     {
-        string UID = SystemInfo.deviceUniqueIdentifier;
-        mapNotification(UID, notiId);
+        mapNotification(SystemInfo.deviceUniqueIdentifier, notiId);
         if (rootHelper != null)
         {
             rootHelper.openAction(type, data);
         }
         // Destroy is deferred to the end of the frame. The 1 s delay lets the recount exclude the
         // row that was just removed.
-        Invoke("LaunchProjectile", 1f);
+        Invoke("recountNotifications", 1f);
     }
     /// <summary>
     /// Recounts the remaining rows and shows notFound once none are left.
     /// </summary>
-    private void LaunchProjectile()
+    private void recountNotifications()
     {
         int count = notificationContent.transform.childCount;
         nCountText.text = string.Empty + count;
@@ -190,9 +189,9 @@ public class NotificationPanel : MonoBehaviour
                 string status = data["status"].ToString();
                 if (status == "success")
                 {
-                    JsonData jArray = (JsonData)data["data"];
+                    JsonData jsonData = data["data"];
 
-                    Debug.Log("mapNotificationReqest=" + jArray.ToString());
+                    Debug.Log("mapNotificationReqest=" + jsonData.ToString());
                 }
             }
         }, form));
@@ -221,7 +220,7 @@ public class NotificationPanel : MonoBehaviour
         // Depends on NotiAnimation.instance having been set by its Awake.
         NotiAnimation.instance.stopAnim();
     }
-    public class UserServices
+    public class NotificationReply
     {
         public string status { get; set; }
         public List<Notification> data { get; set; }

@@ -169,12 +169,12 @@ public class RootHelper : MonoBehaviour
 
     public void checkNewUpdate(string vers)
     {
-        Version ver = new Version(Application.version);
+        Version appVersion = new Version(Application.version);
 
-        Version custVer = new Version(vers);
+        Version remoteVersion = new Version(vers);
 
 
-        if (ver < custVer)
+        if (appVersion < remoteVersion)
         {
             forceUpdateDailog.SetActive(true);
         }
@@ -298,9 +298,9 @@ public class RootHelper : MonoBehaviour
                 break;
             case "bonus":
 
-                GameObject obj2 = GameObject.Find("MoneyHelper");
+                GameObject moneyHelper = GameObject.Find("MoneyHelper");
 
-                if (obj2 != null)
+                if (moneyHelper != null)
                 {
                 }
 
@@ -321,14 +321,14 @@ public class RootHelper : MonoBehaviour
         public string created_on;
     }
 
-    public class UserServices
+    public class NotificationReply
     {
         public string status { get; set; }
         public List<Notification> data { get; set; }
 
     }
 
-    void LaunchProjectile()
+    void showCongDialog()
     {
         notifiPanel.SetActive(false);
         congDialog.SetActive(true);
