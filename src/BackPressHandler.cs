@@ -164,29 +164,29 @@ public class BackPressHandler : MonoBehaviour
                     loadingBar.SetActive(false);
                     if (data != null)
                     {
-                        string registed = data["status"].ToString();
-                        if (registed == "success")
+                        string status = data["status"].ToString();
+                        if (status == "success")
                         {
-                            JsonData JdataVal = data["data"];
-                            string reg = JdataVal["registered"].ToString();
-                            string cradit = JdataVal["credits"].ToString();
-                            string notification = JdataVal["notification"].ToString();
-                            string version = JdataVal["version"].ToString();
-                            string forceUpdate = JdataVal["fUpdate"].ToString();
+                            JsonData userData = data["data"];
+                            string registered = userData["registered"].ToString();
+                            string credits = userData["credits"].ToString();
+                            string notification = userData["notification"].ToString();
+                            string version = userData["version"].ToString();
+                            string forceUpdate = userData["fUpdate"].ToString();
 
                             ZPlayerPrefs.SetInt("notificationIdCount", int.Parse(notification));
                             ZPlayerPrefs.SetString("forceUpdate", forceUpdate);
 
                             checkVersionReq(version);
-                            if (reg == "True")
+                            if (registered == "True")
                             {
-                                addMoney(int.Parse(cradit));
-                                congDialogTxt.text = string.Empty+cradit;
+                                addMoney(int.Parse(credits));
+                                congDialogTxt.text = string.Empty+credits;
                                 congDialog.SetActive(true);
                             }
                             else
                             {
-                                addMoney(int.Parse(cradit));
+                                addMoney(int.Parse(credits));
                             }
 
                             if (ZPlayerPrefs.GetInt("firstOpen", 0) == 0)
@@ -197,9 +197,9 @@ public class BackPressHandler : MonoBehaviour
 
 
                             setNotificationCount();
-                            if (JdataVal["watermark"] != null)
+                            if (userData["watermark"] != null)
                             {
-                                string watermarkTxt = JdataVal["watermark"].ToString();
+                                string watermarkTxt = userData["watermark"].ToString();
                                 startReqGetWatermark(watermarkTxt);
                             }
                         }
@@ -233,15 +233,15 @@ public class BackPressHandler : MonoBehaviour
     public void checkNewUpdate()
     {
 
-        Version vl = new Version(Application.version);
-        Version vl2 = new Version(ZPlayerPrefs.GetString("appVersionId"));
+        Version appVersion = new Version(Application.version);
+        Version serverVersion = new Version(ZPlayerPrefs.GetString("appVersionId"));
 
-        if (vl < vl2)
+        if (appVersion < serverVersion)
         {
             Debug.Log("Application Need update");
             appUpdater.SetActive(true);
-            string force_update = ZPlayerPrefs.GetString("forceUpdate");
-            if (force_update == "true")
+            string forceUpdate = ZPlayerPrefs.GetString("forceUpdate");
+            if (forceUpdate == "true")
             {
                 forceUpdateDialog.SetActive(true);
             }
@@ -255,9 +255,9 @@ public class BackPressHandler : MonoBehaviour
 
     public void addMoney(int point)
     {
-        GameObject msc = GameObject.Find("MoneyHelper");
-        MoneySystem musys = msc.GetComponent<MoneySystem>();
-        musys.TotalMoney(point);
+        GameObject moneyHelper = GameObject.Find("MoneyHelper");
+        MoneySystem moneySystem = moneyHelper.GetComponent<MoneySystem>();
+        moneySystem.TotalMoney(point);
     }
 
     private void Update()
@@ -292,7 +292,7 @@ public class BackPressHandler : MonoBehaviour
         string apiUrlStr = getApiUrl();
         UnityWebRequest www = UnityWebRequest.Post(apiUrlStr, formData);
         www.chunkedTransfer = false;
-        www.timeout = 0020;
+        www.timeout = 20;
 
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError)

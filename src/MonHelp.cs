@@ -10,11 +10,11 @@ public class MonHelp : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        GameObject musyss = GameObject.Find("MoneyHelper");
-        if (musyss != null)
+        GameObject moneyHelper = GameObject.Find("MoneyHelper");
+        if (moneyHelper != null)
         {
 
-            moneySys = musyss.GetComponent<MoneySystem>();
+            moneySys = moneyHelper.GetComponent<MoneySystem>();
         }
     }
 

@@ -99,43 +99,42 @@ public class MoneySystem : MonoBehaviour
 
     public string GetVideoPath()
     {
-        var d = new DirectoryInfo(Application.temporaryCachePath).FullName;
-        var dir = d + "/sessions";
+        var dir = new DirectoryInfo(Application.temporaryCachePath).FullName + "/sessions";
         var videoInfos = new DirectoryInfo(dir).GetFiles("*.mp4", SearchOption.AllDirectories);
-        string mP = string.Empty;
+        string videoPath = string.Empty;
         foreach (var info in videoInfos)
         {
-            mP = info.FullName;
+            videoPath = info.FullName;
             break;
         }
 
-        return mP;
+        return videoPath;
     } // Get TemporaryCache directory
 
-    public void copyVideoFile(string mvidPath, string mimagePath)
+    public void copyVideoFile(string videoPath, string imagePath)
     {
-        string directroy = System.IO.Path.Combine(Application.persistentDataPath, "VideoClips");
-        if (!File.Exists(directroy))
+        string directory = System.IO.Path.Combine(Application.persistentDataPath, "VideoClips");
+        if (!File.Exists(directory))
         {
-            Directory.CreateDirectory(directroy);
+            Directory.CreateDirectory(directory);
         }
 
         string destVidPath = Application.persistentDataPath + "/VideoClips/" + GenerateFileName("video") + ".mp4";
         if (!File.Exists(destVidPath))
         {
-            File.Copy(mvidPath, destVidPath);
+            File.Copy(videoPath, destVidPath);
         }
 
-        string imgdirectroy = System.IO.Path.Combine(Application.persistentDataPath, "imageClips");
-        if (!File.Exists(imgdirectroy))
+        string imageDirectory = System.IO.Path.Combine(Application.persistentDataPath, "imageClips");
+        if (!File.Exists(imageDirectory))
         {
-            Directory.CreateDirectory(imgdirectroy);
+            Directory.CreateDirectory(imageDirectory);
         }
 
         string destPathImg = Application.persistentDataPath + "/imageClips/" + GenerateFileName("image") + ".png";
         if (!File.Exists(destPathImg))
         {
-            File.Copy(mimagePath, destPathImg);
+            File.Copy(imagePath, destPathImg);
         }
     }
 
@@ -172,7 +171,7 @@ public class MoneySystem : MonoBehaviour
                 setMoneyToText();
             }
             action.Invoke(isSuccess);
-        }, point :value,dVal: type);
+        }, point :value,type: type);
     }
 
     public void TotalMoney(int value)
@@ -186,11 +185,11 @@ public class MoneySystem : MonoBehaviour
     {
         if (pointText != null)
         {
-            pointText.text = string.Empty + MainPoint.ToString();
+            pointText.text = MainPoint.ToString();
         }
         if (pointText2 != null)
         {
-            pointText2.text = string.Empty + MainPoint.ToString();
+            pointText2.text = MainPoint.ToString();
         }
     }
 
@@ -271,7 +270,7 @@ public class MoneySystem : MonoBehaviour
         }
     }
 
-    public void addMoneyToStore(int mpoint){
+    public void addMoneyToStore(int point){
         if (MyIAPManager.instance != null)
         {
             MyIAPManager.instance.loadingBar2.SetActive(true);
@@ -284,9 +283,9 @@ public class MoneySystem : MonoBehaviour
                 }
                 else
                 {
-                    MyIAPManager.instance.openPurchaseRetryDailog(mpoint);
+                    MyIAPManager.instance.openPurchaseRetryDailog(point);
                 }
-            }, value: mpoint, type:BackPressHandler.Constants.MONEY_TYPE_ADD);
+            }, value: point, type:BackPressHandler.Constants.MONEY_TYPE_ADD);
         }
     }
 
@@ -314,12 +313,12 @@ public class MoneySystem : MonoBehaviour
 
     public void FirstAddPointReq(int point)
     {
-        var exipoint = ZPlayerPrefs.GetInt("creadit");
-        if (exipoint < point)
+        var savedPoint = ZPlayerPrefs.GetInt("creadit");
+        if (savedPoint < point)
         {
             TotalMoney(point);
         }
-        else if (exipoint == point)
+        else if (savedPoint == point)
         {
         }
         else
@@ -330,12 +329,12 @@ public class MoneySystem : MonoBehaviour
     }
 
 
-    public void startReqPoint(Action<bool> action,int point,int dVal)
+    public void startReqPoint(Action<bool> action,int point,int type)
     {
         WWWForm form = new WWWForm();
         form.AddField(BackPressHandler.Constants.FORM_FIELD_DEVICE , SystemInfo.deviceUniqueIdentifier);
         form.AddField(BackPressHandler.Constants.FORM_FIELD_CREADIT, point);
-        form.AddField(BackPressHandler.Constants.FORM_FIELD_CREADIT_TYPE ,dVal);
+        form.AddField(BackPressHandler.Constants.FORM_FIELD_CREADIT_TYPE ,type);
         form.AddField(BackPressHandler.Constants.FORM_FIELD_TYPE, BackPressHandler.Constants.ADD_REMOVE_CREDIT);
 
         StartCoroutine(BackPressHandler.doWebRequest(action: (data) =>
@@ -343,8 +342,8 @@ public class MoneySystem : MonoBehaviour
 
             if (data != null)
             {
-                string statuss = data["status"].ToString();
-                if (statuss == "success")
+                string status = data["status"].ToString();
+                if (status == "success")
                 {
                     action.Invoke(true);
                 }
