@@ -59,17 +59,16 @@ public class EveryplayTest : MonoBehaviour
     /// </summary>
     public int getCurrentMoney()
     {
-        int Amt = 0;
+        int amount = 0;
         try
         {
-            string Money = moneyHelperText.text;
-            Amt = int.Parse(Money);
+            amount = int.Parse(moneyHelperText.text);
         }
         catch (System.Exception e)
         {
             UnityEngine.Debug.Log("RealMoney: " + e.Message);
         }
-        return Amt;
+        return amount;
     }
     void Start()
     {
@@ -122,8 +121,8 @@ public class EveryplayTest : MonoBehaviour
             recText.text = "\uF111";
             Everyplay.StopRecording();
             timer.Stop();
-            string chName = UnityEngine.Application.persistentDataPath + "/lastPic.png";
-            byte[] bytes = System.IO.File.ReadAllBytes(chName);
+            string picPath = UnityEngine.Application.persistentDataPath + "/lastPic.png";
+            byte[] bytes = System.IO.File.ReadAllBytes(picPath);
             // LoadImage resizes the texture to the decoded image, so these starting dimensions are
             // replaced.
             Texture2D textureImg = new Texture2D(363, 270, TextureFormat.RGB24, false);
@@ -133,10 +132,10 @@ public class EveryplayTest : MonoBehaviour
             // iTween reaches MoveGuiElement by name, through onupdatetarget. Renaming that method
             // breaks the slide-in.
             iTween.ValueTo(rectTransform.gameObject, iTween.Hash("from", rectTransform.anchoredPosition, "to", new Vector2(0, 0), "time", 1f, "easeType", iTween.EaseType.easeOutElastic, "onupdatetarget", gameObject, "onupdate", "MoveGuiElement"));
-            int creadit =  ZPlayerPrefs.GetInt("creadit");
-            // This threshold matches the 5 passed to AddOrRemoveMoney. startReqSecond checks the
+            int credit =  ZPlayerPrefs.GetInt("creadit");
+            // This threshold is the price passed to AddOrRemoveMoney. startReqSecond checks the
             // stored credit again, so the retry path is gated too.
-            if (creadit >= 5)
+            if (credit >= BackPressHandler.Constants.MONEY_REMOVE_SAVE_VIDEO)
             {
                 loadingBar.SetActive(true);
                 StartCoroutine(BackPressHandler.checkInternetConnection(delegate (bool isConnected)
@@ -152,7 +151,7 @@ public class EveryplayTest : MonoBehaviour
                         // the spend result comes back.
                         shareIcons.SetActive(true);
                         needCredit.SetActive(false);
-                        startReqSecond(chName);
+                        startReqSecond(picPath);
                     }
 
                 }));
@@ -184,7 +183,7 @@ public class EveryplayTest : MonoBehaviour
     /// </summary>
     public void retryForSave()
     {
-        string chName = UnityEngine.Application.persistentDataPath + "/lastPic.png";
+        string picPath = UnityEngine.Application.persistentDataPath + "/lastPic.png";
         internetCheckDialog.SetActive(false);
         loadingBar.SetActive(true);
         StartCoroutine(BackPressHandler.checkInternetConnection(delegate (bool isConnected)
@@ -196,7 +195,7 @@ public class EveryplayTest : MonoBehaviour
             }
             else
             {
-                startReqSecond(chName);
+                startReqSecond(picPath);
             }
 
         }));
@@ -206,9 +205,9 @@ public class EveryplayTest : MonoBehaviour
         iTween.ValueTo(rectTransform.gameObject, iTween.Hash("from", rectTransform.anchoredPosition, "to", new Vector2(0, 1100), "time", 1f, "easeType", iTween.EaseType.easeInElastic, "onupdatetarget", gameObject, "onupdate", "MoveGuiElement"));
         // The 1 s delay matches the tween time, so the dialog is deactivated only after it has
         // slid out.
-        Invoke("ChangeLevel", 1);
+        Invoke("hideShareDialog", 1);
     }
-    public void ChangeLevel()
+    public void hideShareDialog()
     {
         shareDialog.SetActive(false);
     }
@@ -218,14 +217,14 @@ public class EveryplayTest : MonoBehaviour
     }
     /// <summary>
     /// Renders Camera.main off-screen at a width of 244 and a height from the short-to-long side
-    /// ratio. For 1920x1080, rat = 0.5625 and the height is 137. Without NPOT support both become
+    /// ratio. For 1920x1080, ratio = 0.5625 and the height is 137. Without NPOT support both become
     /// 256.
     /// </summary>
     public void takePhoto(string name)
     {
         int resWidthN = 244;
-        float rat = (Screen.height < Screen.width) ? ((float)Screen.height / (float)Screen.width) : ((float)Screen.width / (float)Screen.height);
-        int resHeightN = (int)(resWidthN * rat);
+        float ratio = (Screen.height < Screen.width) ? ((float)Screen.height / Screen.width) : ((float)Screen.width / Screen.height);
+        int resHeightN = (int)(resWidthN * ratio);
         if (SystemInfo.npotSupport == NPOTSupport.None)
         {
             resWidthN = Mathf.NextPowerOfTwo(resWidthN);
@@ -245,8 +244,7 @@ public class EveryplayTest : MonoBehaviour
         RenderTexture.active = null;
         Destroy(renderTexture);
         string filename = UnityEngine.Application.persistentDataPath + "/" + name + ".png";
-        byte[] bytes = null;
-        bytes = screenShot.EncodeToJPG();
+        byte[] bytes = screenShot.EncodeToJPG();
         Destroy(screenShot);
         FileStream moveTo = File.Create(filename);
         if (bytes != null)
@@ -383,9 +381,8 @@ public class EveryplayTest : MonoBehaviour
     /// </summary>
     public string GetVideoPath()
     {
-        var temp_dir = new DirectoryInfo(UnityEngine.Application.temporaryCachePath).FullName;
-        string mPath = temp_dir + "/sessions";
-        var videos = new DirectoryInfo(mPath).GetFiles("*.mp4", SearchOption.AllDirectories);
+        string dir = new DirectoryInfo(UnityEngine.Application.temporaryCachePath).FullName + "/sessions";
+        var videos = new DirectoryInfo(dir).GetFiles("*.mp4", SearchOption.AllDirectories);
         string vpath = string.Empty;
         foreach (var video in videos)
         {
@@ -398,21 +395,21 @@ public class EveryplayTest : MonoBehaviour
     /// Spends 5 credits through moneySystem. Files are copied only when the spend reports success.
     /// The loading bar is hidden in every outcome.
     /// </summary>
-    public void startReqSecond(string chName)
+    public void startReqSecond(string picPath)
     {
-        int creadit =  ZPlayerPrefs.GetInt("creadit");
-        if (creadit >= 5)
+        int credit =  ZPlayerPrefs.GetInt("creadit");
+        if (credit >= BackPressHandler.Constants.MONEY_REMOVE_SAVE_VIDEO)
         {
             moneySystem.AddOrRemoveMoney((isSuccess) =>
             {
                 loadingBar.SetActive(false);
                 if (isSuccess)
                 {
-                    copyVideoFile(GetVideoPath(), chName);
+                    copyVideoFile(GetVideoPath(), picPath);
                     needCredit.SetActive(false);
                     shareIcons.SetActive(true);
                 }
-            }, 5, 0);
+            }, BackPressHandler.Constants.MONEY_REMOVE_SAVE_VIDEO, BackPressHandler.Constants.MONEY_TYPE_REMOVE);
         }
         else
         {

@@ -255,7 +255,7 @@ public class VideoPlayerScript : MonoBehaviour
         StartCoroutine(playVideo());
     }
 
-    #region MusicPlayer
+    #region Video Player
     /// <summary>
     /// Routes the clip's first audio track through an added AudioSource; nothing starts on its own,
     /// playback waits for the play button.
