@@ -19,7 +19,7 @@ public class charectorBuilder : MonoBehaviour
 
     int colorType;
     bool updateRequired;
-    bool colorClickd;
+    bool colorClicked;
 
     public GameObject audioInputObject;
     MicrophoneInput micIn;
@@ -177,7 +177,7 @@ public class charectorBuilder : MonoBehaviour
     /// Lists one option per existing character, capped at max; with 3 characters and max 5 the
     /// options are 1, 2, 3.
     /// </summary>
-    public void setupDrowdown(int max)
+    public void setupDropdown(int max)
     {
         dropdownList.Clear();
 
@@ -224,40 +224,40 @@ public class charectorBuilder : MonoBehaviour
         switch (envPos)
         {
             case 0:
-                setupDrowdown(8);
+                setupDropdown(8);
                 break;
             case 1:
-                setupDrowdown(5);
+                setupDropdown(5);
                 break;
             case 2:
-                setupDrowdown(7);
+                setupDropdown(7);
                 break;
             case 3:
-                setupDrowdown(1);
+                setupDropdown(1);
                 break;
             case 4:
-                setupDrowdown(2);
+                setupDropdown(2);
                 break;
             case 5:
-                setupDrowdown(4);
+                setupDropdown(4);
                 break;
             case 6:
-                setupDrowdown(4);
+                setupDropdown(4);
                 break;
             case 7:
-                setupDrowdown(2);
+                setupDropdown(2);
                 break;
             case 8:
-                setupDrowdown(6);
+                setupDropdown(6);
                 break;
             case 9:
-                setupDrowdown(4);
+                setupDropdown(4);
                 break;
             case 10:
-                setupDrowdown(4);
+                setupDropdown(4);
                 break;
             case 11:
-                setupDrowdown(7);
+                setupDropdown(7);
                 break;
 
         }
@@ -285,7 +285,7 @@ public class charectorBuilder : MonoBehaviour
         }
 
         setupAllCharector();
-        setupDrowdown(7);
+        setupDropdown(7);
     }
 
     public void setupNewCharectors()
@@ -348,7 +348,7 @@ public class charectorBuilder : MonoBehaviour
                 Charectors.charectors.Add(ch);
                 setupAllCharector();
                 saveData();
-                setupDrowdown(4);
+                setupDropdown(4);
             }
 
         }, 10); // To money system 10 credits
@@ -518,15 +518,12 @@ public class charectorBuilder : MonoBehaviour
             toggleAssetsList[i].isOn = ch.assetsList[i];
         }
 
-        Camera cam = Camera.main;
         mainCanvas.gameObject.SetActive(false);
         buildCanvas.gameObject.SetActive(true);
     }
 
     public void moveCameraToMain()
     {
-        Camera cam = Camera.main;
-
         buildCanvas.gameObject.SetActive(false);
         mainCanvas.gameObject.SetActive(true);
         EnvirObj.SetActive(false);
@@ -615,18 +612,11 @@ public class charectorBuilder : MonoBehaviour
 
         string imgPath = Charectors.getStorageLocation() + name + ".png";
 
-        byte[] thumbBytes = null, fullBytes = null;
-
         // The bytes are JPEG even though the file is named .png; Texture2D.LoadImage reads either.
-        fullBytes = screenShot.EncodeToJPG();
+        byte[] fullBytes = screenShot.EncodeToJPG();
         Destroy(screenShot);
 
         FileStream file = File.Create(imgPath);
-
-        if (thumbBytes != null)
-        {
-            file.Write(thumbBytes, 0, thumbBytes.Length);
-        }
 
         file.Write(fullBytes, 0, fullBytes.Length);
 
@@ -638,8 +628,7 @@ public class charectorBuilder : MonoBehaviour
 
     public void ChangeColor()
     {
-        Color color;
-        color = new Color();
+        Color color = new Color();
         switch (colorType)
         {
             case 0:
@@ -675,7 +664,7 @@ public class charectorBuilder : MonoBehaviour
     {
         // The first colour event is ignored, so a value sent while the picker is being set up does
         // not recolour the model.
-        if (colorClickd)
+        if (colorClicked)
         {
             if (colorType == 0) // For head
             {
@@ -724,7 +713,7 @@ public class charectorBuilder : MonoBehaviour
         }
         else
         {
-            colorClickd = true;
+            colorClicked = true;
         }
 
     }
