@@ -132,10 +132,10 @@ public class EveryplayTest : MonoBehaviour
             // iTween reaches MoveGuiElement by name, through onupdatetarget. Renaming that method
             // breaks the slide-in.
             iTween.ValueTo(rectTransform.gameObject, iTween.Hash("from", rectTransform.anchoredPosition, "to", new Vector2(0, 0), "time", 1f, "easeType", iTween.EaseType.easeOutElastic, "onupdatetarget", gameObject, "onupdate", "MoveGuiElement"));
-            int credit =  ZPlayerPrefs.GetInt("creadit");
-            // This threshold is the price passed to AddOrRemoveMoney. startReqSecond checks the
+            int creadit =  ZPlayerPrefs.GetInt("creadit");
+            // This threshold matches the 5 passed to AddOrRemoveMoney. startReqSecond checks the
             // stored credit again, so the retry path is gated too.
-            if (credit >= BackPressHandler.Constants.MONEY_REMOVE_SAVE_VIDEO)
+            if (creadit >= 5)
             {
                 loadingBar.SetActive(true);
                 StartCoroutine(BackPressHandler.checkInternetConnection(delegate (bool isConnected)
@@ -397,8 +397,8 @@ public class EveryplayTest : MonoBehaviour
     /// </summary>
     public void startReqSecond(string picPath)
     {
-        int credit =  ZPlayerPrefs.GetInt("creadit");
-        if (credit >= BackPressHandler.Constants.MONEY_REMOVE_SAVE_VIDEO)
+        int creadit =  ZPlayerPrefs.GetInt("creadit");
+        if (creadit >= 5)
         {
             moneySystem.AddOrRemoveMoney((isSuccess) =>
             {
@@ -409,7 +409,7 @@ public class EveryplayTest : MonoBehaviour
                     needCredit.SetActive(false);
                     shareIcons.SetActive(true);
                 }
-            }, BackPressHandler.Constants.MONEY_REMOVE_SAVE_VIDEO, BackPressHandler.Constants.MONEY_TYPE_REMOVE);
+            }, 5, 0);
         }
         else
         {

@@ -171,7 +171,7 @@ public class MoneySystem : MonoBehaviour
                 setMoneyToText();
             }
             action.Invoke(isSuccess);
-        }, point :value,type: type);
+        }, point :value,dVal: type);
     }
 
     public void TotalMoney(int value)
@@ -313,12 +313,12 @@ public class MoneySystem : MonoBehaviour
 
     public void FirstAddPointReq(int point)
     {
-        var savedPoint = ZPlayerPrefs.GetInt("creadit");
-        if (savedPoint < point)
+        var exipoint = ZPlayerPrefs.GetInt("creadit");
+        if (exipoint < point)
         {
             TotalMoney(point);
         }
-        else if (savedPoint == point)
+        else if (exipoint == point)
         {
         }
         else
@@ -329,12 +329,12 @@ public class MoneySystem : MonoBehaviour
     }
 
 
-    public void startReqPoint(Action<bool> action,int point,int type)
+    public void startReqPoint(Action<bool> action,int point,int dVal)
     {
         WWWForm form = new WWWForm();
         form.AddField(BackPressHandler.Constants.FORM_FIELD_DEVICE , SystemInfo.deviceUniqueIdentifier);
         form.AddField(BackPressHandler.Constants.FORM_FIELD_CREADIT, point);
-        form.AddField(BackPressHandler.Constants.FORM_FIELD_CREADIT_TYPE ,type);
+        form.AddField(BackPressHandler.Constants.FORM_FIELD_CREADIT_TYPE ,dVal);
         form.AddField(BackPressHandler.Constants.FORM_FIELD_TYPE, BackPressHandler.Constants.ADD_REMOVE_CREDIT);
 
         StartCoroutine(BackPressHandler.doWebRequest(action: (data) =>
@@ -342,8 +342,8 @@ public class MoneySystem : MonoBehaviour
 
             if (data != null)
             {
-                string status = data["status"].ToString();
-                if (status == "success")
+                string statuss = data["status"].ToString();
+                if (statuss == "success")
                 {
                     action.Invoke(true);
                 }
