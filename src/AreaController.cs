@@ -18,7 +18,7 @@ public class AreaController : MonoBehaviour
     /// <summary>
     /// Gesture state names handed to RandomAnim; only index 0 is read.
     /// </summary>
-    string[] animarray = new string[]
+    string[] gestures = new string[]
     {
         "HandDown",
     };
@@ -42,7 +42,6 @@ public class AreaController : MonoBehaviour
     void Awake()
     {
 
-        Screen.sleepTimeout = 0;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         instance = this;
@@ -56,15 +55,15 @@ public class AreaController : MonoBehaviour
             // AudioInputObject supplies it.
             audioInputObject = GameObject.Find("AudioInputObject");
         }
-        micIn = (MicrophoneInput)audioInputObject.GetComponent("MicrophoneInput");
+        micIn = audioInputObject.GetComponent<MicrophoneInput>();
 
         for (int i = 0; i < mood.transform.childCount; i++)
         {
-            Button _b = mood.transform.GetChild(i).gameObject.GetComponent<Button>();
+            Button _moodButton = mood.transform.GetChild(i).gameObject.GetComponent<Button>();
             // Per-iteration copy: a C# for loop shares one variable, so capturing i would give
             // every button the final count.
             int tempInt = i;
-            _b.onClick.AddListener(delegate {
+            _moodButton.onClick.AddListener(delegate {
                 chooseMood(tempInt);
             });
         }
@@ -95,7 +94,7 @@ public class AreaController : MonoBehaviour
         // per-character cameras.
         if (Charectors.EnvirmentPos == 3 || Charectors.EnvirmentPos == 4)
         {
-            setupThirthPersonCam(Charectors.EnvirmentPos);
+            setupThirdPersonCam(Charectors.EnvirmentPos);
         }
 
     }
@@ -127,14 +126,14 @@ public class AreaController : MonoBehaviour
 
         // The nth child of CharectorsPosition is the spawn point for the nth character, so it
         // needs at least chCount markers.
-        GameObject charactorPossition = curArea.transform.Find("CharectorsPosition").gameObject;
+        GameObject charectorPositions = curArea.transform.Find("CharectorsPosition").gameObject;
         for (int i = 0; i < Charectors.charectors.Count; i++)
         {
             // Only the first chCount saved characters get a GameObject; later entries stay
             // unbound.
             if (i < Charectors.chCount)
             {
-                GameObject charactorChild = charactorPossition.transform.GetChild(i).gameObject;
+                GameObject charactorChild = charectorPositions.transform.GetChild(i).gameObject;
                 Vector3 _v = charactorChild.transform.position;
                 CharectorObj _temp = Charectors.charectors[i];
                 GameObject charactorGameObject = (GameObject)Instantiate(Resources.Load("Prefabs/charactor"));
@@ -150,12 +149,10 @@ public class AreaController : MonoBehaviour
         personScrollList.instance.setupPersonList(personItemList);
 
         // Markers only place characters; their meshes are hidden for play.
-        for (int i = 0; i < charactorPossition.transform.childCount; i++)
+        for (int i = 0; i < charectorPositions.transform.childCount; i++)
         {
-            GameObject _g = charactorPossition.transform.GetChild(i).gameObject;
-            Vector3 _temp = _g.transform.position;
-            MeshRenderer _mr = _g.GetComponent<MeshRenderer>();
-            _mr.enabled = false;
+            GameObject _marker = charectorPositions.transform.GetChild(i).gameObject;
+            _marker.GetComponent<MeshRenderer>().enabled = false;
         }
     }
 
@@ -166,7 +163,7 @@ public class AreaController : MonoBehaviour
 
     public void RandomAnimation()
     {
-        Charectors.RandomAnim(animarray[0]);
+        Charectors.RandomAnim(gestures[0]);
     }
 
 
@@ -202,11 +199,11 @@ public class AreaController : MonoBehaviour
     }
 
     /*
-     * Setup thirt person cam
-     * evPos --> enviroment possitions
+     * Setup third person cam
+     * evPos --> enviroment position
      * */
 
-    public void setupThirthPersonCam(int evPos)
+    public void setupThirdPersonCam(int evPos)
     {
 
         // While TPersonCam is active, setupCam stops turning on character cameras.
@@ -218,8 +215,8 @@ public class AreaController : MonoBehaviour
             var _charectorGameObject = Charectors.getCharector(Charectors.actPos).getGameObject();
             for (int i = 0; i < TPersonCam.transform.childCount; i++)
             {
-                var _childObjecg = TPersonCam.transform.GetChild(i).gameObject;
-                _childObjecg.SetActive(false);
+                var _childObject = TPersonCam.transform.GetChild(i).gameObject;
+                _childObject.SetActive(false);
             }
             // Child 2 is environment 3's camera and child 1 is environment 4's, so TPersonCam
             // needs at least three children.
@@ -233,7 +230,7 @@ public class AreaController : MonoBehaviour
         {
             var _camChild = TPersonCam.transform.GetChild(1).gameObject;
             _camChild.SetActive(true);
-            Charectors.allCharectorLookToThirtCam(TPersonCam.transform);
+            Charectors.allCharectorLookToThirdCam(TPersonCam.transform);
         }
 
     }
@@ -317,8 +314,8 @@ public class AreaController : MonoBehaviour
                 0.15f
             );
 
-            // Full stick moves 8 units per second in world space.
-            charectorGameObject.transform.Translate(_v * 8f * Time.deltaTime, Space.World);
+            // Full stick moves moveSpeed units per second in world space.
+            charectorGameObject.transform.Translate(_v * moveSpeed * Time.deltaTime, Space.World);
         }
 
     }

@@ -76,10 +76,10 @@ public class CharectorObj
 
     public void setAssets(bool act, int pos)
     {
-        GameObject _temp = gameObject.transform.Find("CharecoterBody/CharectorAssets").gameObject;
+        GameObject _assets = gameObject.transform.Find("CharecoterBody/CharectorAssets").gameObject;
         // pos must be valid for both the CharectorAssets children and assetsList.
-        GameObject _tem = _temp.transform.GetChild(pos).gameObject;
-        _tem.SetActive(act);
+        GameObject _asset = _assets.transform.GetChild(pos).gameObject;
+        _asset.SetActive(act);
         // Keeps the saved flag in step with what is shown.
         assetsList[pos] = act;
     }
@@ -98,22 +98,16 @@ public class CharectorObj
         _handR.materials[0].SetColor("_Color", faceColor.GetColor());
         _handL.materials[0].SetColor("_Color", faceColor.GetColor());
 
-
-        Renderer _handTR = gameObject.transform.Find("CharecoterBody/Right Hand").gameObject.GetComponent<Renderer>();
-        Renderer _handTL = gameObject.transform.Find("CharecoterBody/Left Hand").gameObject.GetComponent<Renderer>();
-        Renderer _itemTR = gameObject.transform.Find("CharecoterBody/Armature/Bone/Chest").gameObject.GetComponent<Renderer>();
-
-        _handTR.materials[1].SetColor("_Color", TopclothColor.GetColor());
-        _handTL.materials[1].SetColor("_Color", TopclothColor.GetColor());
-        _itemTR.materials[1].SetColor("_Color", TopclothColor.GetColor());
+        _handR.materials[1].SetColor("_Color", TopclothColor.GetColor());
+        _handL.materials[1].SetColor("_Color", TopclothColor.GetColor());
+        _itemR.materials[1].SetColor("_Color", TopclothColor.GetColor());
 
         Renderer _LL = gameObject.transform.Find("CharecoterBody/Armature/Bone.004/Left Leg").gameObject.GetComponent<Renderer>();
         Renderer _RL = gameObject.transform.Find("CharecoterBody/Armature/Bone.007/Right Leg").gameObject.GetComponent<Renderer>();
-        Renderer _chR = gameObject.transform.Find("CharecoterBody/Armature/Bone/Chest").gameObject.GetComponent<Renderer>();
 
         _LL.materials[1].SetColor("_Color", clothColor.GetColor());
         _RL.materials[1].SetColor("_Color", clothColor.GetColor());
-        _chR.materials[2].SetColor("_Color", clothColor.GetColor());
+        _itemR.materials[2].SetColor("_Color", clothColor.GetColor());
 
         Renderer _hairR = gameObject.transform.Find("CharecoterBody/Armature/Bone/Bone.001/Head/hair").gameObject.GetComponent<Renderer>();
         _hairR.materials[0].SetColor("_Color", hairColor.GetColor());
@@ -123,8 +117,7 @@ public class CharectorObj
 
     public void setAnimator()
     {
-        GameObject _temp = gameObject;
-        animator = _temp.GetComponent<Animator>();
+        animator = gameObject.GetComponent<Animator>();
         // All clips run at 1.5 times speed.
         animator.speed = 1.5f;
         setMood(mood);

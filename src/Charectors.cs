@@ -64,7 +64,7 @@ public class Charectors
             return Application.dataPath + "/";
         }
     }
-    public static bool isSavedDirExits()
+    public static bool savedFileExists()
     {
         return File.Exists(getStorageLocation() + "savedGames.gd");
     }
@@ -95,9 +95,8 @@ public class Charectors
     public static void setCharectorMood(int pos, int mood)
     {
         // Order matches the mood buttons: 0 "sm", 1 "s", 2 "sd"; an index outside 0 to 2 throws.
-        string[] smArray = { "sm", "s", "sd" };
-        CharectorObj _temp = charectors[pos];
-        _temp.setMood(smArray[mood]);
+        string[] moods = { "sm", "s", "sd" };
+        charectors[pos].setMood(moods[mood]);
     }
 
     public static void disableAllCharectorsCam()
@@ -107,18 +106,18 @@ public class Charectors
             if (i < chCount)
             {
                 GameObject character = charectors[i].getGameObject();
-                var _temp = character.transform.Find("CharecotrCam").gameObject;
-                for (int j = 0; j < _temp.transform.childCount; j++)
+                var _cams = character.transform.Find("CharecotrCam").gameObject;
+                for (int j = 0; j < _cams.transform.childCount; j++)
                 {
-                    var _childObjecg = _temp.transform.GetChild(j).gameObject;
-                    _childObjecg.SetActive(false);
+                    var _childObject = _cams.transform.GetChild(j).gameObject;
+                    _childObject.SetActive(false);
                 }
             }
         }
     }
 
     /*
-     *  set all charectors look to one probiem at pos 
+     *  set all charectors to look at the one at pos
      * */
 
     public static void allCharectorLookToOne(int pos)
@@ -126,7 +125,7 @@ public class Charectors
         if (charectors != null)
         {
             // pos must be a spawned character, or getGameObject returns null here.
-            GameObject cammachar = getCharector(pos).getGameObject();
+            GameObject lookedAtChar = getCharector(pos).getGameObject();
             for (int i = 0; i < charectors.Count; i++)
             {
                 if (i < chCount)
@@ -139,11 +138,11 @@ public class Charectors
                         if (_val == 0)
                         {
                             float _time = Random.Range(1f, 5f);
-                            iTween.LookTo(curChar.gameObject, cammachar.transform.position, _time);
+                            iTween.LookTo(curChar.gameObject, lookedAtChar.transform.position, _time);
                         }
                         else
                         {
-                            curChar.transform.LookAt(cammachar.transform);
+                            curChar.transform.LookAt(lookedAtChar.transform);
                         }
 
                     }
@@ -152,7 +151,7 @@ public class Charectors
         }
     }
 
-    public static void allCharectorLookToThirtCam(Transform cameraTran)
+    public static void allCharectorLookToThirdCam(Transform cameraTran)
     {
         if (charectors != null)
         {

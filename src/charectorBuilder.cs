@@ -435,7 +435,7 @@ public class charectorBuilder : MonoBehaviour
         MoneySystem moneySystem = moneyHelper.GetComponent<MoneySystem>();
         moneySystem.destoroyBannerAds();
         // If nothing is saved yet, defaults are recreated in memory before the scene changes.
-        if (!Charectors.isSavedDirExits())
+        if (!Charectors.savedFileExists())
         {
             setupNewCharectors();
         }
