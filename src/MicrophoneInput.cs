@@ -107,7 +107,7 @@ public class MicrophoneInput : MonoBehaviour
         {
             sum += Mathf.Abs(s);
         }
-        return sum / 256;
+        return sum / data.Length;
     }
 
    

@@ -73,7 +73,7 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
         yesBtn.onClick.AddListener(delegate ()
         {
             confirmBox.SetActive(false);
-            string wtext = waterMarkText.text.ToString();
+            string wtext = waterMarkText.text;
             loadingBar2.SetActive(true);
             StartCoroutine(BackPressHandler.checkInternetConnection((isConnected) =>
             {
@@ -110,18 +110,17 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
         }
         UnityPurchasing.Initialize(this, builder);
 
-        GameObject obj1 = GameObject.Find("MoneyHelper");
+        GameObject moneyHelper = GameObject.Find("MoneyHelper");
 
-        if (obj1 != null)
+        if (moneyHelper != null)
         {
-            moneySys = obj1.GetComponent<MoneySystem>();
+            moneySys = moneyHelper.GetComponent<MoneySystem>();
             refreshMoney();
         }
 
         if (ZPlayerPrefs.GetInt("watermarktext") == 1)
         {
-            string str = ZPlayerPrefs.GetString("watermarktextvalue");
-            waterMarkText.text = str;
+            waterMarkText.text = ZPlayerPrefs.GetString("watermarktextvalue");
         }
 
 
@@ -147,14 +146,12 @@ public class MyIAPManager : MonoBehaviour, IStoreListener
         this.controller = controller;
         Product productItem = controller.products.WithID(Products[0]);
         //iTunes uses the local currency of the store
-        string setLocalizedPrice = productItem.metadata.localizedPriceString;
-        priceTextList[0].text = setLocalizedPrice;
+        priceTextList[0].text = productItem.metadata.localizedPriceString;
 
 
         Product productItem2 = controller.products.WithID(Products[1]);
         //iTunes uses the local currency of the store
-        string setLocalizedPrice2 = productItem2.metadata.localizedPriceString;
-        priceTextList[1].text = setLocalizedPrice2;
+        priceTextList[1].text = productItem2.metadata.localizedPriceString;
     }
 
     public void OnInitializeFailed(InitializationFailureReason error)

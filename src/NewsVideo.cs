@@ -11,12 +11,12 @@ public class NewsVideo : MonoBehaviour
     /// <summary>
     /// Static handle to the most recently awakened instance.
     /// </summary>
-    public static NewsVideo instanse;
+    public static NewsVideo instance;
     private VideoPlayer videoPlayer;
     private AudioSource audioSource;
     void Awake()
     {
-        instanse = this;
+        instance = this;
     }
     // Use this for initialization
     void Start()

@@ -74,11 +74,10 @@ public class personScrollList : MonoBehaviour
     {
         // The file path is the storage location plus the person's name plus ".png"; a missing file
         // throws here.
-        byte[] Bytes = System.IO.File.ReadAllBytes(Charectors.getStorageLocation()+item.personName+".png");
-        Texture2D Tex2D;
-        Tex2D = new Texture2D(130, 130, TextureFormat.RGB24, false);
-        Tex2D.LoadImage(Bytes);
-        item.personImage = Tex2D;
+        byte[] bytes = System.IO.File.ReadAllBytes(Charectors.getStorageLocation()+item.personName+".png");
+        Texture2D texture = new Texture2D(130, 130, TextureFormat.RGB24, false);
+        texture.LoadImage(bytes);
+        item.personImage = texture;
         yield return null;
 
     }

@@ -21,13 +21,11 @@ public class PlayerCtr : MonoBehaviour
     {
         float[] dataArray = new float[256];
         AudioListener.GetSpectrumData(dataArray, 0, ffTw);
-        var t = Mathf.Max(dataArray) * 50;
-        if (t > 1)
+        var peak = Mathf.Max(dataArray) * 50;
+        if (peak > 1)
         {
             anim.Play("Mouthspeak");
         }
-
-        dataArray = null;
 
     }
 }

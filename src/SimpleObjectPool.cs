@@ -20,7 +20,7 @@ public class SimpleObjectPool : MonoBehaviour
         }
         else
         {
-            spawnedGameObject = GameObject.Instantiate(prefab) as GameObject;
+            spawnedGameObject = GameObject.Instantiate(prefab);
 
             // Tags each new instance with its owning pool so ReturnObject can reject objects from
             // elsewhere.

@@ -14,14 +14,14 @@ public class Startup : MonoBehaviour
     {
         // Remote values are copied under the same keys with "2" added. Missing keys store an empty
         // string.
-        string adPlugsList = RemoteSettings.GetString("AppAds", string.Empty);
-        ZPlayerPrefs.SetString("AppAds2",adPlugsList);
+        string appAds = RemoteSettings.GetString("AppAds", string.Empty);
+        ZPlayerPrefs.SetString("AppAds2",appAds);
         string baseApi = RemoteSettings.GetString("BaseApi", string.Empty);
         ZPlayerPrefs.SetString("BaseApi2", baseApi);
 
-        bool ServerError = RemoteSettings.GetBool("ServerError", false);
+        bool serverError = RemoteSettings.GetBool("ServerError", false);
         // The bool is stored as the string "True" or "False".
-        ZPlayerPrefs.SetString("ServerError2",ServerError.ToString());
+        ZPlayerPrefs.SetString("ServerError2",serverError.ToString());
         string forceUpdate = RemoteSettings.GetString("ForceUpdate", string.Empty);
         ZPlayerPrefs.SetString("ForceUpdate2", forceUpdate);
     }

@@ -382,7 +382,7 @@ public class charectorBuilder : MonoBehaviour
     public Color32 RandomizeTextColor()
     {
         // Random.Range with integer arguments excludes the maximum, so each channel is 0 to 254.
-        return new Color32((byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)255);
+        return new Color32((byte)Random.Range(0, 255), (byte)Random.Range(0, 255), (byte)Random.Range(0, 255), 255);
     }
 
     public void changeVoice(float val)

@@ -6,9 +6,9 @@ public class waterMark : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        TextMesh txtm = this.gameObject.AddComponent<TextMesh>();
-        txtm.text = WaterMark;
-        txtm.fontSize = 30;
+        TextMesh textMesh = this.gameObject.AddComponent<TextMesh>();
+        textMesh.text = WaterMark;
+        textMesh.fontSize = 30;
     }
 
     // Update is called once per frame
