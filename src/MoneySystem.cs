@@ -217,7 +217,7 @@ public class MoneySystem : MonoBehaviour
         rectTransform.anchoredPosition = position;
     }
 
-    public void destoroyBannerAds()
+    public void destroyBannerAds()
     {
     }
 

@@ -107,13 +107,13 @@ public class charectorBuilder : MonoBehaviour
             GameObject tempChild = EnvirListObj.transform.GetChild(i).gameObject;
             GameObject img = tempChild.transform.Find("ImageHolder/Image").gameObject;
 
-            var envIma = img.GetComponent<RawImage>();
+            var envImage = img.GetComponent<RawImage>();
 
             int tempInt = i;
 
             envButton.onClick.AddListener(() =>
             {
-                setEnvirmentAssets(envIma.texture, tempInt);
+                setEnvirmentAssets(envImage.texture, tempInt);
             });
         }
 
@@ -210,8 +210,8 @@ public class charectorBuilder : MonoBehaviour
         // envPos must be a valid child index of EnvirListObj or GetChild throws.
         GameObject tempChild = EnvirListObj.transform.GetChild(envPos).gameObject;
         GameObject img = tempChild.transform.Find("ImageHolder/Image").gameObject;
-        var envIma = img.GetComponent<RawImage>();
-        EnvirtmentImage.texture = envIma.texture;
+        var envImage = img.GetComponent<RawImage>();
+        EnvirtmentImage.texture = envImage.texture;
     }
 
     public void setEnvirmentAssets(Texture rawImg, int envPos)
@@ -433,7 +433,7 @@ public class charectorBuilder : MonoBehaviour
 
         GameObject moneyHelper = GameObject.Find("MoneyHelper");
         MoneySystem moneySystem = moneyHelper.GetComponent<MoneySystem>();
-        moneySystem.destoroyBannerAds();
+        moneySystem.destroyBannerAds();
         // If nothing is saved yet, defaults are recreated in memory before the scene changes.
         if (!Charectors.savedFileExists())
         {
